@@ -366,7 +366,7 @@ namespace HotFix
             SetPwdText(m_Select_Pwd);
             m_Matching_Rank = new Matching_Rank(m_Go_Left.FindChild("rank"));
             m_Matching_Rank.m_bt_rankinfo.onClick.AddListener(()=> {
-                UIManager.Instance.OpenUIWindow<RankInfo_Window>(UI_Type + 5);
+                UIManager.Instance.OpenUIWindow<RankInfoHelp_Window>(UI_Type + 5);
 
             });
 

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace GameMain
+{
+    /// <summary>
+    /// 创建 GameObject：克隆预制体到父节点下并激活。
+    /// </summary>
+    public static class GameObjectUtility
+    {
+        public static GameObject CreateGameObject(GameObject prefab, GameObject parent = null)
+        {
+            GameObject go = parent == null ? Object.Instantiate(prefab) : Object.Instantiate(prefab, parent.transform);
+            go.SetActive(true);
+            return go;
+        }
+
+        /// <summary>
+        /// 按资源表 id 读入预制体再克隆。
+        /// </summary>
+        public static GameObject CreateGameObject(int assetId, GameObject parent = null)
+        {
+            return CreateGameObject(ResourcesManagerComponent.Instance.ResourcesManagerMoudle.LoadAssetById<GameObject>(assetId), parent);
+        }
+
+        public static T CreateAndGetComponent<T>(GameObject parent, GameObject prefab)
+        {
+            return CreateGameObject(prefab, parent).GetComponent<T>();
+        }
+    }
+}
