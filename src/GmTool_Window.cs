@@ -1,5 +1,4 @@
 using GameFramework;
-using GameFramework.Event;
 using GameMain;
 using GameMain.Msg;
 using GameMain.Net;

@@ -31,7 +31,7 @@ namespace HotFix
         }
 
         /// <summary>
-        /// 点击放行：设置 Res_Name 时挂到热更新界面里当前激活的同名按钮上，点击时调用 Act_Guild_Tg。
+        /// 点击放行：设置 Res_Name 时挂到已打开的热更新界面里的同名按钮上，点击时调用 Act_Guild_Tg。
         /// </summary>
         public class Guild_EvtPass
         {
@@ -59,7 +59,7 @@ namespace HotFix
                             {
                                 continue;
                             }
-                            foreach (Button bt in ui.UIGo.GetComponentsInChildren<Button>(false))
+                            foreach (Button bt in ui.UIGo.GetComponentsInChildren<Button>(true))
                             {
                                 if (bt.name == value)
                                 {

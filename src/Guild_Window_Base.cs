@@ -1,4 +1,5 @@
 using GameMain;
+using GameMain.UI;
 using UnityEngine;
 using DG;
 using GameFramework;

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using GameMain;
 using GameMain.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using GameFramework;
 using GameFramework.Fsm;
-using GameFramework.Network;
 using GameMain;
 using GameMain.Async;
 using GameMain.Msg;

@@ -8,7 +8,6 @@ using GameMain.Table;
 using GameMain.UI;
 using Spine.Unity;
 using DG.Tweening;
-using GameFramework.Net;
 using GameMain.Net;
 using GameMain.Async;
 using GameMain.Msg;

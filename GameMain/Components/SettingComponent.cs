@@ -14,7 +14,7 @@ namespace GameMain
 
         private SettingData m_SettingData;
 
-        public string SettingPath
+        private string SettingPath
         {
             get { return Path.Combine(Application.persistentDataPath, "setting.json"); }
         }

@@ -5,33 +5,13 @@ using UnityEngine;
 namespace GameMain
 {
     /// <summary>
-    /// 声音：背景音乐通道与音效播放，都遵守 SettingComponent 的开关。声音挂在第一次使用时创建的 “SoundManager” 上。
+    /// 声音：背景音乐通道与音效播放，都遵守 SettingComponent 的开关。没有声卡输出，通道记下正在播放的片段，每次播放写一行日志。
     /// </summary>
     public class SoundManagerComponent : Singleton<SoundManagerComponent>
     {
-        private GameObject m_Go;
-        private SoundChannel m_SoundChannel_BK;
-        private SoundEftCache m_SoundEft_Cache;
+        public SoundChannel SoundChannel_BK { get; } = new SoundChannel();
 
-        public SoundChannel SoundChannel_BK
-        {
-            get { Create(); return m_SoundChannel_BK; }
-        }
-
-        public SoundEftCache SoundEft_Cache
-        {
-            get { Create(); return m_SoundEft_Cache; }
-        }
-
-        private void Create()
-        {
-            if (m_Go == null)
-            {
-                m_Go = new GameObject("SoundManager");
-                m_SoundChannel_BK = new SoundChannel(m_Go.AddComponent<AudioSource>());
-                m_SoundEft_Cache = new SoundEftCache(m_Go.AddComponent<AudioSource>());
-            }
-        }
+        public SoundEftCache SoundEft_Cache { get; } = new SoundEftCache();
 
         public static AudioClip LoadClip(int soundId)
         {
@@ -44,19 +24,15 @@ namespace GameMain
     /// </summary>
     public class SoundChannel
     {
-        private readonly AudioSource m_Source;
         private bool m_BStop;
 
-        public SoundChannel(AudioSource source)
-        {
-            m_Source = source;
-        }
+        public float Pitch = 1;
 
-        public float Pitch
-        {
-            get { return m_Source.pitch; }
-            set { m_Source.pitch = value; }
-        }
+        public AudioClip Clip { get; private set; }
+
+        public bool Loop { get; private set; }
+
+        public bool IsPlaying { get; private set; }
 
         /// <summary>
         /// 为 true 时停止播放，且 Play 不再播放。
@@ -82,14 +58,14 @@ namespace GameMain
                 return;
             }
             DebugHandler.Log("Play BkMusic " + soundId);
-            m_Source.clip = SoundManagerComponent.LoadClip(soundId);
-            m_Source.loop = loop;
-            m_Source.Play();
+            Clip = SoundManagerComponent.LoadClip(soundId);
+            Loop = loop;
+            IsPlaying = true;
         }
 
         public void Stop()
         {
-            m_Source.Stop();
+            IsPlaying = false;
         }
     }
 
@@ -98,13 +74,7 @@ namespace GameMain
     /// </summary>
     public class SoundEftCache
     {
-        private readonly AudioSource m_Source;
         private readonly Dictionary<int, AudioClip> m_Dict_Clip = new Dictionary<int, AudioClip>();
-
-        public SoundEftCache(AudioSource source)
-        {
-            m_Source = source;
-        }
 
         public void PlayOneShot(int soundId)
         {
@@ -112,14 +82,11 @@ namespace GameMain
             {
                 return;
             }
-            AudioClip clip;
-            if (!m_Dict_Clip.TryGetValue(soundId, out clip))
+            if (!m_Dict_Clip.ContainsKey(soundId))
             {
-                clip = SoundManagerComponent.LoadClip(soundId);
-                m_Dict_Clip[soundId] = clip;
+                m_Dict_Clip[soundId] = SoundManagerComponent.LoadClip(soundId);
             }
             DebugHandler.Log("Play SoundEft " + soundId);
-            m_Source.PlayOneShot(clip);
         }
     }
 }

@@ -11,12 +11,9 @@ namespace GameMain.UI
 
         public string UIName { get; protected set; }
 
-        public uint UIID { get; protected set; }
-
         public virtual void OnInitUI(GameObject go, uint id, string UIName)
         {
             UIGo = go;
-            UIID = id;
             this.UIName = UIName;
         }
 
