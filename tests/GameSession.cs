@@ -54,6 +54,11 @@ namespace Tests
             m_Player.BeginOutputReadLine();
         }
 
+        public GameServer.Server Server
+        {
+            get { return m_Server; }
+        }
+
         public string Output
         {
             get { lock (m_Lines) return string.Join("\n", m_Lines); }

@@ -1,3 +1,5 @@
+using GameMain;
+using GameMain.Msg;
 using Xunit;
 
 namespace Tests
@@ -46,6 +48,28 @@ namespace Tests
             {
                 Assert.True(game.WaitFor("HotFixMain Start"), game.Output);
                 Assert.Contains("Test_Window", game.Show());
+            }
+        }
+
+        [Fact]
+        public void ServerPushes_NeedLoginAndLoginError_AreHandled()
+        {
+            using (var game = new GameSession())
+            {
+                game.Login("alice");
+                // any other error logs in again with the stored account
+                int from = game.LineCount;
+                game.Server.Push(NetMsgEnum.NeedLogin_Msg, new NeedLogin_Msg { MError = 0 });
+                Assert.True(game.WaitFor("send Login_Req", 10, from), game.Output);
+                Assert.True(game.WaitFor("recv Login_Res", 10, from), game.Output);
+                // a server error on log-in shows alert 21
+                game.Server.Push(NetMsgEnum.Login_Res, new Login_Res { MResult = -3 });
+                Assert.True(game.WaitFor("recv Login_Res", 10, game.LineCount - 1));
+                Assert.Contains("Server error, please try again later.", game.Show());
+                // a bad account returns to the login window
+                game.Server.Push(NetMsgEnum.NeedLogin_Msg, new NeedLogin_Msg { MError = (int)EnumNeedLogin.ErrAccount });
+                Assert.True(game.WaitFor("recv NeedLogin_Msg", 10, from), game.Output);
+                Assert.Contains("Login_Window", game.Show());
             }
         }
     }

@@ -242,6 +242,14 @@ namespace GameServer
             }
         }
 
+        /// <summary>
+        /// 向最后登录的玩家推送一条消息（服务器主动下发的通知，如要求重新登录）。
+        /// </summary>
+        public void Push(NetMsgEnum id, IMessage msg)
+        {
+            m_Player.Send(id, msg);
+        }
+
         private static void StartThread(ThreadStart run)
         {
             Thread th = new Thread(run);
