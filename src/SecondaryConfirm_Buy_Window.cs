@@ -1,4 +1,3 @@
-using System;
 using GameMain;
 using GameMain.UI;
 using UnityEngine;
@@ -7,11 +6,10 @@ using UnityEngine.UI;
 namespace HotFix
 {
     /// <summary>
-    /// 二次确认（购买）：显示 RequstBuy 的价格与货币图标，确认调用 m_Act_Confirm 后关闭，取消直接关闭。
+    /// 二次确认（购买）：显示 RequstBuy 的价格与货币图标，确认与取消同文本确认窗口。
     /// </summary>
-    public class SecondaryConfirm_Buy_Window : UIWindowBase
+    public class SecondaryConfirm_Buy_Window : SecondaryConfirm_Text_Window
     {
-        public Action m_Act_Confirm;
         private Image m_img_price;
         private Text m_text_price;
 
@@ -21,17 +19,6 @@ namespace HotFix
             GameObject go_ban = UIGo.FindChild("img_ban");
             m_img_price = go_ban.GetComponentInChildren<Image>("img_price");
             m_text_price = go_ban.GetComponentInChildren<Text>("text_price");
-            go_ban.GetComponentInChildren<Button>("bt_confirm").onClick.AddListener(() =>
-            {
-                PlayAniu1_2_Sound();
-                m_Act_Confirm.InvokeGracefully();
-                Close();
-            });
-            go_ban.GetComponentInChildren<Button>("bt_cancel").onClick.AddListener(() =>
-            {
-                PlayAniu1_1_Sound();
-                Close();
-            });
         }
 
         /// <summary>
