@@ -26,11 +26,11 @@ namespace GameMain.UI
         }
 
         /// <summary>
-        /// 带错误码的提示：“文字 (错误码)”。
+        /// 带错误码的提示：“文字错误码”（文字以“code ”结尾）。
         /// </summary>
         public void AlertCodeAct(int textId, int code)
         {
-            AlertAct(UIManagerComponent.Instance.UIManager.Text_Table.GetText(textId) + " (" + code + ")");
+            AlertAct(UIManagerComponent.Instance.UIManager.Text_Table.GetText(textId) + code);
         }
 
         public void AlertAct(string str)

@@ -123,26 +123,28 @@ namespace Player
         #region Scene
         /// <summary>
         /// The last active object (depth first over the roots) whose path "root/child/..." ends with PATH at a '/'
-        /// boundary and that has a T.
+        /// boundary and that has a T; with "N:PATH" the N-th such object (from 1, in show's order; one of several clones).
         /// </summary>
         private static T FindActive<T>(string path) where T : Component
         {
-            T found = null;
+            var found = new System.Collections.Generic.List<T>();
+            int colon = path.IndexOf(':'), n = 0;
+            if (colon > 0 && int.TryParse(path.Substring(0, colon), out n)) path = path.Substring(colon + 1);
             foreach (var root in PlayerLoop.Roots)
             {
-                if (root.activeSelf) Search(root.transform, root.name, path, ref found);
+                if (root.activeSelf) Search(root.transform, root.name, path, found);
             }
-            return found;
+            return n > 0 ? (n <= found.Count ? found[n - 1] : null) : (found.Count > 0 ? found[found.Count - 1] : null);
         }
 
-        private static void Search<T>(Transform t, string full, string path, ref T found) where T : Component
+        private static void Search<T>(Transform t, string full, string path, System.Collections.Generic.List<T> found) where T : Component
         {
             T c;
-            if ((full == path || full.EndsWith("/" + path)) && (c = t.GetComponent<T>()) != null) found = c;
+            if ((full == path || full.EndsWith("/" + path)) && (c = t.GetComponent<T>()) != null) found.Add(c);
             for (int i = 0; i < t.childCount; i++)
             {
                 Transform child = t.GetChild(i);
-                if (child.gameObject.activeSelf) Search(child, full + "/" + child.name, path, ref found);
+                if (child.gameObject.activeSelf) Search(child, full + "/" + child.name, path, found);
             }
         }
 

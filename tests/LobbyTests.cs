@@ -1,0 +1,241 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using GameMain;
+using GameMain.Msg;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Issue 6: the lobby and the profile jobs (head, name, settings, guide, gift box, rank mail).
+    /// </summary>
+    public class LobbyTests
+    {
+        private const string Gold = "bt_gold [Button]\n          text_gold [Text] \"";
+        private const string Diamond = "bt_daimond [Button]\n          text_gold [Text] \"";
+
+        /// <summary>A session whose server reads Player.json with the given (from, to) replacements.</summary>
+        private static GameSession WithPlayer(params string[] edits)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "Data", "Player.json");
+            string org = File.ReadAllText(path), data = org;
+            for (int i = 0; i < edits.Length; i += 2)
+            {
+                Assert.Contains(edits[i], data);
+                data = data.Replace(edits[i], edits[i + 1]);
+            }
+            File.WriteAllText(path, data);
+            try { return new GameSession(); }
+            finally { File.WriteAllText(path, org); }
+        }
+
+        /// <summary>Shows the screen until it holds the text.</summary>
+        private static string ShowWhen(GameSession game, string text, double seconds = 10)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            string screen;
+            while (!(screen = game.Show()).Contains(text) && DateTime.Now < end) { }
+            Assert.Contains(text, screen);
+            return screen;
+        }
+
+        [Fact]
+        public void Lobby_ShowsThePlayer_LocksModes_AndItsButtonsWork()
+        {
+            using (var game = WithPlayer("\"beginner_gd\": 0", "\"beginner_gd\": 3", "[ 1, 2, 3 ]", "[ 1, 3 ]"))
+            {
+                game.Login("alice");
+                Assert.True(game.WaitFor("Read Success"), game.Output);
+                string screen = ShowWhen(game, "ms\"");
+                Assert.Matches("text_ping \\[Text, UIPingText\\] \"\\d+ms\"", screen);
+                Assert.Contains("text_name [Text] \"alice\"", screen);
+                Assert.Contains("img_icon [Image] sprite=Head_1", screen);
+                Assert.Contains("img_border [Image] sprite=Border_100", screen);
+                Assert.Contains("text_rank [Text] \"Silver\"", screen);
+                Assert.Contains(Diamond + "100\"", screen);
+                // mode 2 is not open: grey, ribbon shown, button off; a finished guide is not shown again
+                Assert.Contains("bt_up2 [Button, Image] (not interactable)", screen);
+                Assert.Single(Regex.Matches(screen, "img_jiaodai"));
+                Assert.DoesNotContain("MainGuild_Window", screen);
+                game.Do("click bt_up2", "is not interactable");
+                game.Do("click go_men", "Play SoundEft 6317");
+                game.Do("click bt_gm", "width:1920height:1080");
+                foreach (string bt in new[] { "bt_setting", "bt_propshop", "bt_giftbox", "go_up/go_head" }) game.Send("click " + bt);
+                screen = ShowWhen(game, "PersonalInfo_Window");
+                foreach (string wd in new[] { "GameSetting", "PropShop", "GiftBox", "GmTool" }) Assert.Contains(wd + "_Window", screen);
+                // the sample settlement sets 2 stars: every rank view follows
+                game.Send("click bt_jiesuan");
+                screen = ShowWhen(game, "JieSuan_Window");
+                Assert.Contains("text_rank [Text] \"Bronze\"", screen);
+                Assert.DoesNotContain("Silver", screen);
+                // gold and diamonds fly in from 100 to 2000 and the bar follows the bag
+                game.Do("click bt_rank", "Play SoundEft 6316");
+                Assert.Contains("img_diamond(Clone)", game.Show());
+                Assert.Contains(Diamond + "2000\"", ShowWhen(game, Gold + "2000\""));
+            }
+        }
+
+        [Fact]
+        public void LobbyGoldAndDiamond_OpenTheGoldShopOnTheirTab()
+        {
+            using (var game = new GameSession())
+            {
+                game.Login("alice");
+                game.Do("click go_up/bt_gold", "StartGoldShop3");
+                string screen = game.Show();
+                Assert.Contains("go_svgold", screen);
+                Assert.DoesNotContain("go_svdiamond", screen);
+                game.Do("click GoldShop_Window(Clone)/img_ban/bt_cha", "Play SoundEft 6301");
+                game.Send("click go_up/bt_daimond");
+                screen = ShowWhen(game, "GoldShop_Window");
+                Assert.Contains("go_svdiamond", screen);
+                Assert.DoesNotContain("go_svgold", screen);
+            }
+        }
+
+        [Fact]
+        public void PersonalInfo_Rename_FirstFreeThen200Diamonds()
+        {
+            using (var game = WithPlayer("\"diamond\": 100", "\"diamond\": 250"))
+            {
+                game.Login("alice");
+                game.Do("click go_up/go_head", "Play SoundEft 6314");
+                string screen = game.Show();
+                Assert.Contains("text_id [Text] \"ID:10086\"", screen);
+                game.Do("click bt_changename", "Play SoundEft 6300");
+                screen = game.Show();
+                Assert.Contains("text_alert [Text, UIDissolve] \"Your first name change is free.\"", screen);
+                Assert.Contains("text_nub [Text] \"0\"", screen);
+                game.Send("click go_group/bt_confirm");
+                ShowWhen(game, "Please enter a name.");
+                game.Send("type ipf_name bad name!");
+                game.Send("click go_group/bt_confirm");
+                ShowWhen(game, "A name has at most 12 letters, digits or underscores.");
+                game.Send("type ipf_name Alice_2");
+                game.Do("click go_group/bt_confirm", "recv ChangeNameRes");
+                screen = ShowWhen(game, "Name changed.");
+                Assert.DoesNotContain("ChangeName_Window", screen);
+                Assert.Equal(2, Regex.Matches(screen, "text_name \\[Text\\] \"Alice_2\"").Count);
+                // the second costs 200 of the 250 diamonds
+                game.Send("click bt_changename");
+                Assert.Contains("text_nub [Text] \"200\"", ShowWhen(game, "ChangeName_Window"));
+                game.Send("type ipf_name Bob");
+                game.Do("click go_group/bt_confirm", "recv ChangeNameRes");
+                screen = ShowWhen(game, "text_name [Text] \"Bob\"");
+                Assert.Contains(Diamond + "50\"", screen);
+                // the third: too few diamonds, nothing sent
+                game.Send("click bt_changename");
+                game.Send("type ipf_name Carl");
+                int from = game.LineCount;
+                game.Send("click go_group/bt_confirm");
+                ShowWhen(game, "Not enough gold or diamonds.");
+                Assert.False(game.WaitFor("send ChangeNameReq", 0.5, from));
+                game.Server.Push(NetMsgEnum.ChangeNameRes, new ChangeName_Res { MResult = -4 });
+                ShowWhen(game, "Change failed, code -4");
+            }
+        }
+
+        [Fact]
+        public void ChangeHead_ChoosesOwnedHeadAndBorder()
+        {
+            using (var game = WithPlayer("{ \"id\": 500, \"nub\": 1 }", "{ \"id\": 500, \"nub\": 1 }, { \"id\": 302, \"nub\": 1 }, { \"id\": 501, \"nub\": 1 }"))
+            {
+                game.Login("alice");
+                game.Send("click go_up/go_head");
+                game.Do("click bt_changehead", "Play SoundEft 6304");
+                Assert.Contains("text_shouji [Text] \"2/4\"", game.Show());
+                // a locked head and the head in use send nothing
+                int from = game.LineCount;
+                game.Send("click 3:sv_head/Viewport/Content/item(Clone)/bt_bk");
+                game.Send("click 1:sv_head/Viewport/Content/item(Clone)/bt_bk");
+                game.Do("click img_ban/bt_confirm", "Play SoundEft 6301");
+                Assert.False(game.WaitFor("send ChangeHeadReq", 0.5, from));
+                game.Send("click 2:sv_head/Viewport/Content/item(Clone)/bt_bk");
+                game.Do("click img_ban/bt_confirm", "recv ChangeHeadRes");
+                Assert.Equal(2, Regex.Matches(ShowWhen(game, "sprite=Head_2"), "img_icon \\[Image\\] sprite=Head_2").Count);
+                game.Send("click bt_changehead");
+                game.Send("click item2/bt_bk");
+                game.Send("click 2:sv_border/Viewport/Content/item(Clone)/bt_bk");
+                game.Do("click img_ban/bt_confirm", "recv ChangeHeadRes");
+                Assert.Equal(2, Regex.Matches(ShowWhen(game, "sprite=Border_101"), "sprite=Border_101").Count);
+                game.Server.Push(NetMsgEnum.ChangeHeadRes, new ChangeHead_Res { MResult = -2 });
+                ShowWhen(game, "Change failed, code -2");
+            }
+        }
+
+        [Fact]
+        public void Settings_StopMusicAndSound_AndANewStartReadsThemBack()
+        {
+            using (var game = new GameSession())
+            {
+                game.Login("alice");
+                game.Send("click bt_setting");
+                game.Do("click go_group/bt_music", "[Log] True");
+                game.Do("click go_group/bt_sound", "Play SoundEft 6301");
+                int from = game.LineCount;
+                game.Send("click go_men");
+                game.Do("click go_group/bt_cha", "SaveSettingData");
+                Assert.False(game.WaitFor("Play SoundEft", 0, from));
+                string setting = Regex.Match(game.Output, "SaveSettingData (.*)").Groups[1].Value;
+                string dir = Path.GetDirectoryName(Path.GetDirectoryName(setting));
+                game.Send("quit");
+                // the player again in the same folder: no music at the start
+                var player = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Player.dll") + "\"")
+                {
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                    UseShellExecute = false,
+                    WorkingDirectory = dir,
+                });
+                player.StandardInput.WriteLine("wait 3");
+                player.StandardInput.Close();
+                string output = player.StandardOutput.ReadToEnd();
+                player.WaitForExit();
+                Assert.Contains("HotFixMain Start", output);
+                Assert.DoesNotContain("Play BkMusic", output);
+            }
+        }
+
+        [Fact]
+        public void GiftBox_DailyBoxOnceADay()
+        {
+            using (var game = new GameSession())
+            {
+                game.Login("alice");
+                game.Send("click bt_giftbox");
+                ShowWhen(game, "GiftBox_Window");
+                game.Server.Push(NetMsgEnum.Res_Get_Rank_Reward, new GiftBox_Reward_Res { MResult = -1 });
+                Assert.Contains("bt_buy [Button]\n", ShowWhen(game, "The gift box could not be opened."));
+                game.Do("click go_dailybox/bt_buy", "recv Res_Get_Rank_Reward");
+                string screen = ShowWhen(game, "Daily gift box");
+                Assert.Contains("text_nub [Text] \"x500\"", screen);
+                Assert.Contains("bt_buy [Button] (not interactable)", screen);
+                Assert.Contains(Diamond + "110\"", ShowWhen(game, Gold + "1500\"", 15));
+                game.Do("click go_dailybox/bt_buy", "is not interactable");
+            }
+        }
+
+        [Fact]
+        public void RankMail_IsReadByItsIndex_AndRemoved()
+        {
+            using (var game = WithPlayer("{ \"m_mail_type\": 1,", "{ \"m_mail_type\": -1, \"list_items\": [ { \"id\": 100, \"nub\": 5 } ] },\n      { \"m_mail_type\": 1,"))
+            {
+                game.Login("alice");
+                Assert.True(game.WaitFor("Read Success"), game.Output);
+                string screen = game.Show();
+                Assert.Contains("text_title [Text] \"Season rank rewards\"", screen);
+                Assert.Contains("text_nub [Text] \"x200\"", screen);
+                Assert.DoesNotContain("x5\"", screen);
+            }
+            // no rank mail: nothing is read
+            using (var game = WithPlayer("\"m_mail_type\": 1", "\"m_mail_type\": -1"))
+            {
+                game.Login("alice");
+                Assert.False(game.WaitFor("ReadEmail_Req", 2), game.Output);
+                Assert.DoesNotContain("AlertGetProp_Window", game.Show());
+            }
+        }
+    }
+}
