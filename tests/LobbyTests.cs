@@ -199,6 +199,25 @@ namespace Tests
         }
 
         [Fact]
+        public void Guide_RunsItsStepsInOrder()
+        {
+            using (var game = new GameSession())
+            {
+                game.Login("alice");
+                ShowWhen(game, "Let me show you around.");
+                ShowWhen(game, "Tap Relax Match to open the match book.");
+                game.Send("wait 0.6");
+                game.Send("click go_maching1/bt_up1");
+                foreach (string text in new[] { "In the book you choose", "Each game has its own skins", "Press Start", "First try the tutorial" })
+                {
+                    ShowWhen(game, text);
+                }
+                game.Server.Push(NetMsgEnum.SetGuild_Res, new SetGuild_Res { MResult = 1, BeginnerGd = 3 });
+                Assert.True(game.WaitFor("BeginnerGd Change3"), game.Output);
+            }
+        }
+
+        [Fact]
         public void GiftBox_DailyBoxOnceADay()
         {
             using (var game = new GameSession())
