@@ -26,7 +26,7 @@ namespace GameMain.UI
         }
 
         /// <summary>
-        /// 带错误码的提示：“文字错误码”（文字以“code ”结尾）。
+        /// 带错误码的提示：“文字 (错误码)”。
         /// </summary>
         public void AlertCodeAct(int textId, int code)
         {
