@@ -132,8 +132,10 @@ namespace HotFix
             });
 
             m_go_up.GetComponentInChildren<Button>("bt_gold").onClick.AddListener(()=>{
+                UIManager.Instance.OpenUIWindow<GoldShop_Window>(UI_Type + 5).StartGoldShop();
             });
             m_go_up.GetComponentInChildren<Button>("bt_daimond").onClick.AddListener(()=>{
+                UIManager.Instance.OpenUIWindow<GoldShop_Window>(UI_Type + 5).StartDiamondShop();
             });
 
 
