@@ -3,7 +3,6 @@ using System.Reflection;
 using GameFramework;
 using GameMain.Async;
 using GameMain.Conf;
-using GameMain.SDK;
 using UnityEngine;
 
 namespace GameMain
@@ -24,21 +23,7 @@ namespace GameMain
 
         private void Awake()
         {
-            EventMsgPool = new EventPool<object, object>();
             WorkScheduler.Instance = new GameObject("WorkScheduler").AddComponent<WorkScheduler>();
-            Create<ConfigManagerComponent>().Load();
-            Create<TableManagerComponent>().Load();
-            Create<ResourcesManagerComponent>();
-            Create<UILayerManagerComponent>();
-            Create<UIManagerComponent>();
-            Create<SoundManagerComponent>();
-            Create<SettingComponent>();
-            Create<CameraManagerComponent>();
-            Create<TriggerManagerComponent>();
-            Create<EffectManagerComponent>();
-            Create<SDKManagerComponent>();
-            Create<NetWorkManagerComponent>();
-            Create<ProcedureManagerComponent>();
         }
 
         private void Start()
@@ -66,15 +51,6 @@ namespace GameMain
             {
                 m_HotFixMain.GetMethod("Shutdown").Invoke(null, null);
             }
-        }
-
-        /// <summary>
-        /// 新建组件并登记为单例（重新启动时丢掉旧的）。
-        /// </summary>
-        private static T Create<T>() where T : class
-        {
-            Singleton<T>.SetInstance(null);
-            return Singleton<T>.Instance;
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using GameFramework;
 
 namespace HotFix
@@ -43,7 +42,7 @@ namespace HotFix
         }
 
         /// <summary>
-        /// 反序关闭并丢弃所有模块与热更新层的单例，之后可再次 Start。
+        /// 退出时反序关闭并丢弃所有模块。
         /// </summary>
         public static void Shutdown()
         {
@@ -54,10 +53,6 @@ namespace HotFix
                 current.Value.AfterShutdown();
             }
             s_Modules.Clear();
-            // UIManager 把自己缓存在私有静态字段里，重新开始时要清掉。
-            typeof(UIManager).GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            TInstance<SyncData>.Release();
-            TInstance<HotFixCommon>.Release();
         }
 
         /// <summary>

@@ -18,13 +18,5 @@ namespace HotFix
                 return m_Instance;
             }
         }
-
-        /// <summary>
-        /// 丢掉实例，下次取 Instance 时重新创建（HotFixMain.Shutdown）。
-        /// </summary>
-        internal static void Release()
-        {
-            m_Instance = default(T);
-        }
     }
 }

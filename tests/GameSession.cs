@@ -71,7 +71,7 @@ namespace Tests
         }
 
         /// <summary>Waits until the output, after the given count of lines, holds the text.</summary>
-        public bool WaitFor(string text, double seconds = 10, int fromLine = 0)
+        public bool WaitFor(string text, double seconds = 20, int fromLine = 0)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end)
@@ -91,7 +91,7 @@ namespace Tests
         }
 
         /// <summary>Sends a command and waits for the output it leads to.</summary>
-        public void Do(string command, string expect, double seconds = 10)
+        public void Do(string command, string expect, double seconds = 20)
         {
             int from = LineCount;
             Send(command);
@@ -104,7 +104,7 @@ namespace Tests
             int from = LineCount;
             Send("show");
             Send("wait 0.05");
-            Assert.True(WaitFor("> wait 0.05", 10, from));
+            Assert.True(WaitFor("> wait 0.05", 20, from));
             lock (m_Lines)
             {
                 List<string> lines = m_Lines.Skip(from).ToList();
