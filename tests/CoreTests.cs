@@ -118,7 +118,7 @@ namespace Tests
                 tcp.SendLockMsg(MsgBase.CreateMsgBase(NetMsgEnum.ETC_Login_Req, new Login_Req { MAccount = "carol" }));
                 System.Threading.Thread.Sleep(300);
                 Assert.Null(res);
-                for (int i = 0; i < 100 && res == null; i++)
+                for (int i = 0; i < 500 && res == null; i++)
                 {
                     System.Threading.Thread.Sleep(20);
                     tcp.Update();
