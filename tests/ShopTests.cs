@@ -77,7 +77,7 @@ namespace Tests
                 int from = game.LineCount;
                 game.Server.Push(NetMsgEnum.Buy_Gold_Leq, new Buy_Gold_Res { MResult = -2, MGoldshopId = 2 });
                 Assert.True(game.WaitFor("recv Buy_Gold_Leq", 10, from), game.Output);
-                Assert.Matches("Purchase failed, code +\\(-2\\)", game.Show());
+                Assert.Contains("Purchase failed, code -2", game.Show());
                 // the gold bar runs
                 Assert.True(game.WaitFor("Play SoundEft 6316", 10, from), game.Output);
                 // the diamond button opens the diamond tab; diamonds are bought at once

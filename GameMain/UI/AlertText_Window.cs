@@ -30,7 +30,7 @@ namespace GameMain.UI
         /// </summary>
         public void AlertCodeAct(int textId, int code)
         {
-            AlertAct(UIManagerComponent.Instance.UIManager.Text_Table.GetText(textId) + " (" + code + ")");
+            AlertAct(UIManagerComponent.Instance.UIManager.Text_Table.GetText(textId) + code);
         }
 
         public void AlertAct(string str)
