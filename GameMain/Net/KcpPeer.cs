@@ -22,12 +22,19 @@ namespace GameMain.Net
         /// </summary>
         public string Uid { get; private set; }
 
+        /// <summary>
+        /// 连接握手（代替 KCP 建立会话）的编号：Connect 发出的第一个数据报，内容为 Uid。
+        /// </summary>
+        public const uint C_ConnectId = 0;
+
         public void Connect(string ip, int port, string uid)
         {
             Uid = uid;
             UdpClient udp = new UdpClient(AddressFamily.InterNetwork);
             udp.Connect(ip, port);
             m_Udp = udp;
+            byte[] hello = new MsgBase(C_ConnectId, System.Text.Encoding.UTF8.GetBytes(uid)).Encode();
+            udp.Send(hello, hello.Length);
             Thread th = new Thread(() => Run(udp));
             th.IsBackground = true;
             th.Start();

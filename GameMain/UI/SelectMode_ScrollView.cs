@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace GameMain.UI
 {
     /// <summary>
-    /// 游戏模式列表：UpdateData 为每条数据从模板（Content 下第一个子节点）克隆一个格子，UpdateSelection 记下选中的格子。
+    /// 游戏模式列表：UpdateData 为每条数据从模板（Content 下第一个子节点）克隆一个格子（名为模板名 + 序号），UpdateSelection 记下选中的格子。
     /// </summary>
     public class SelectMode_ScrollView : MonoBehaviour
     {
@@ -26,6 +26,7 @@ namespace GameMain.UI
             for (int i = 0; i < datas.Count; i++)
             {
                 SelectMode_Cell cell = GameObjectUtility.CreateGameObject(m_Template, content.gameObject).AddComponent<SelectMode_Cell>();
+                cell.name = m_Template.name + i;
                 cell.Init(i);
                 m_Ls_Cell.Add(cell);
             }

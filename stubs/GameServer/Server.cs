@@ -104,6 +104,11 @@ namespace GameServer
         private Box_Msg m_DailyBox;
         private MakeSettlement_Req m_SettleWin;
         private MakeSettlement_Req m_SettleLose;
+        /// <summary>付费匹配（2 好友、3 排位）开房的金币；在主服务器上对局的游戏类型；
+        /// 开房后多久之内报来的结束算客户端数据错误；机器人多久后离开房间（之后报来的结束算对方逃跑）。</summary>
+        private int m_RoomPrice;
+        private List<int> m_MainServerGameTypes = new List<int>();
+        private double m_MinGameSeconds, m_BotEscapeSeconds;
 
         /// <summary>
         /// GameMain 的表（输出目录 Assets/Tables）：id → 行。
@@ -147,6 +152,13 @@ namespace GameServer
                 m_DailyBox = Read<Box_Msg>(doc.RootElement, "daily_box");
                 m_SettleWin = Read<MakeSettlement_Req>(doc.RootElement, "settle_win");
                 m_SettleLose = Read<MakeSettlement_Req>(doc.RootElement, "settle_lose");
+                m_RoomPrice = doc.RootElement.GetProperty("room_price").GetInt32();
+                foreach (JsonElement gt in doc.RootElement.GetProperty("main_server_game_types").EnumerateArray())
+                {
+                    m_MainServerGameTypes.Add(gt.GetInt32());
+                }
+                m_MinGameSeconds = doc.RootElement.GetProperty("min_game_seconds").GetDouble();
+                m_BotEscapeSeconds = doc.RootElement.GetProperty("bot_escape_seconds").GetDouble();
             }
             m_GoldShop_Table = ReadTable("GoldShop_Table");
             m_PropShop_Table = ReadTable("PropShop_Table");
@@ -214,6 +226,7 @@ namespace GameServer
         /// </summary>
         private Session m_Player;
         private StartGame_Data m_StartGame_Data;
+        private DateTime m_RoomTime;
 
         public void Start(int tcpPort, int udpPort, string dataDir)
         {
@@ -424,7 +437,7 @@ namespace GameServer
                     s.MatchVersion++;
                     break;
                 case GameOver_Req r:
-                    Settle(r);
+                    Settle(r, GameOverResult());
                     break;
                 case Buy_Gold_Req r:
                     if (Field(m_GoldShop_Table, r.MGoldshopId, "goldtype") == 2)
@@ -543,6 +556,7 @@ namespace GameServer
 
         /// <summary>
         /// 匹配到档案里的机器人：稍后推 ConfirmMatching_Req，再推 CreateRoom_Req（房间地址 + 双方开局数据）。
+        /// 付费匹配而档案里的金币不够开房时 CreateRoom_Req 的结果为 -1；main_server_game_types 的游戏类型在主服务器上对局（服务器类型 1）。
         /// </summary>
         private void StartMatching(Session s, EnterMatching_Req req)
         {
@@ -582,10 +596,17 @@ namespace GameServer
                     m_StartGame_Data = new StartGame_Data { MSeed = Environment.TickCount, MGameType = req.MGameType };
                     m_StartGame_Data.MLsGamePlayerData.Add(me);
                     m_StartGame_Data.MLsGamePlayerData.Add(bot);
+                    bool paid = req.MMatchingType == 2 || req.MMatchingType == 3;
+                    int result = paid && m_Bag.Gold < m_RoomPrice ? -1 : 1;
+                    if (paid && result > 0)
+                    {
+                        m_Bag.Gold -= m_RoomPrice;
+                    }
+                    m_RoomTime = DateTime.Now;
                     s.Send(NetMsgEnum.CreateRoom_Req, new CreateRoom_Req
                     {
-                        MResult = 1,
-                        MServerType = (int)EnumSvrType.Room,
+                        MResult = result,
+                        MServerType = (int)(m_MainServerGameTypes.Contains(req.MGameType) ? EnumSvrType.Main : EnumSvrType.Room),
                         MStartGameData = m_StartGame_Data,
                         MIp = "127.0.0.1",
                         MPort = m_UdpPort.ToString(),
@@ -614,6 +635,14 @@ namespace GameServer
                 }
                 NetMsgEnum id = (NetMsgEnum)msg.Id;
                 Log("udp recv " + id);
+                if (msg.Id == KcpPeer.C_ConnectId)
+                {
+                    // KCP 连上：房间请客户端进房。
+                    byte[] need = MsgBase.CreateMsgBase(NetMsgEnum.NeedEnterRoom_Req, new NeedEnterRoom_Req()).Encode();
+                    m_Udp.Send(need, need.Length, ep);
+                    Log("udp send " + NetMsgEnum.NeedEnterRoom_Req);
+                    continue;
+                }
                 Route route;
                 if (!s_UdpRoutes.TryGetValue(id, out route))
                 {
@@ -628,22 +657,42 @@ namespace GameServer
                         enter.MRoomData = new RoomData();
                         enter.MStartGameData = m_StartGame_Data;
                     }
+                    int over = req is GameOver_Req ? GameOverResult() : 1;
+                    if (res is GameOver_Res gres)
+                    {
+                        gres.MResult = over;
+                    }
                     byte[] frame = MsgBase.CreateMsgBase(route.ReplyId, res).Encode();
                     m_Udp.Send(frame, frame.Length, ep);
                     Log("udp send " + route.ReplyId);
-                    if (req is GameOver_Req over)
+                    if (req is GameOver_Req r && over != 3)
                     {
-                        Settle(over);
+                        Settle(r, 1);
                     }
                 }
             }
         }
 
         /// <summary>
-        /// 结算：按玩家在 GameOver_Data 里的胜负取 Server.json 的结算，记进档案，经 TCP 推 MakeSettlement_Req。
+        /// 对局结束的结果：开房后 min_game_seconds 之内报来为 3（客户端数据错误），bot_escape_seconds 之后为 2（对方逃跑），否则 1。
         /// </summary>
-        private void Settle(GameOver_Req req)
+        private int GameOverResult()
         {
+            double t = (DateTime.Now - m_RoomTime).TotalSeconds;
+            return t < m_MinGameSeconds ? 3 : t > m_BotEscapeSeconds ? 2 : 1;
+        }
+
+        /// <summary>
+        /// 结算：按玩家在 GameOver_Data 里的胜负取 Server.json 的结算，记进档案，经 TCP 推 MakeSettlement_Req；
+        /// 数据错误（result 3）时推结果为 -1 的结算，档案不变。
+        /// </summary>
+        private void Settle(GameOver_Req req, int result)
+        {
+            if (result == 3)
+            {
+                m_Player?.Send(NetMsgEnum.MakeSettlement_Req, new MakeSettlement_Req { MResult = -1 });
+                return;
+            }
             bool win = false;
             if (req.MGameOverData != null)
             {

@@ -1,5 +1,6 @@
 // Replaces the MegaBook plug-in (global namespace, as the original): a small working replacement, written from its callers in src/.
-// No mesh is built: the book keeps its pages, their attached objects and textures, and turns its pages over time.
+// No mesh is built: the book keeps its pages, their attached objects and textures, and turns its pages over time;
+// an attached object is shown while its page faces up in the open book.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -80,5 +81,14 @@ public class MegaBookBuilder : MonoBehaviour
         }
         float step = Time.deltaTime / TurnTime;
         m_Page = m_Target > m_Page ? Math.Min(m_Target, m_Page + step) : Math.Max(m_Target, m_Page - step);
+        // 书打开时（0 < page < NumPages），朝上的页（左右两摞的顶页和翻动中的页）显示其挂件，其余隐藏。
+        for (int i = 0; i < pages.Count; i++)
+        {
+            bool show = m_Page > 0 && m_Page < NumPages && m_Page - 2 < i && i < m_Page + 1;
+            foreach (MegaBookPageObject o in pages[i].objects)
+            {
+                if (o.obj != null && o.obj.activeSelf != show) o.obj.SetActive(show);
+            }
+        }
     }
 }
