@@ -212,7 +212,10 @@ namespace Tests
                 {
                     ShowWhen(game, text);
                 }
-                game.Server.Push(NetMsgEnum.SetGuild_Res, new SetGuild_Res { MResult = 1, BeginnerGd = 3 });
+                // the guide's buttons: bt_guild in the book, then the confirm of its dialog
+                game.Send("click relax/bt_guild");
+                ShowWhen(game, "SecondaryConfirm_Text_Window");
+                game.Do("click SecondaryConfirm_Text_Window(Clone)/img_ban/bt_confirm", "send CS_SetGuild_Req");
                 Assert.True(game.WaitFor("BeginnerGd Change3"), game.Output);
             }
         }
