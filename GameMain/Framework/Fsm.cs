@@ -10,8 +10,6 @@ namespace GameFramework.Fsm
     {
         T Owner { get; }
 
-        FsmState<T> CurrentState { get; }
-
         bool IsInState<TState>() where TState : FsmState<T>;
 
         void ChangeState<TState>() where TState : FsmState<T>;
@@ -48,11 +46,6 @@ namespace GameFramework.Fsm
 
         public T Owner { get; private set; }
 
-        public FsmState<T> CurrentState
-        {
-            get { return m_CurrentState; }
-        }
-
         public void CreateFsmState<TState>(TState state) where TState : FsmState<T>
         {
             if (state == null)
@@ -61,11 +54,6 @@ namespace GameFramework.Fsm
             }
             m_States[state.GetType()] = state;
             state.OnInit(this);
-        }
-
-        public bool HasState<TState>() where TState : FsmState<T>
-        {
-            return m_States.ContainsKey(typeof(TState));
         }
 
         public FsmState<T> GetState<TState>() where TState : FsmState<T>

@@ -93,12 +93,6 @@ namespace GameFramework
             }
         }
 
-        public bool HasEvent(uint id)
-        {
-            List<EventAction<T1, T2>> ls;
-            return m_Events.TryGetValue(id, out ls) && ls.Count > 0;
-        }
-
         /// <summary>
         /// 触发事件；处理函数可在调用中增删自己。
         /// </summary>
@@ -113,11 +107,6 @@ namespace GameFramework
             {
                 handler(arg1, arg2);
             }
-        }
-
-        public void Clear()
-        {
-            m_Events.Clear();
         }
     }
 }
