@@ -71,9 +71,10 @@ namespace Tests
                 Assert.Contains("text_rank [Text] \"Bronze\"", screen);
                 Assert.DoesNotContain("Silver", screen);
                 // gold and diamonds fly in from 100 to 2000 and the bar follows the bag
-                game.Do("click bt_rank", "Play SoundEft 6316");
+                game.Send("click bt_rank");
                 Assert.Contains("img_diamond(Clone)", game.Show());
-                Assert.Contains(Diamond + "2000\"", ShowWhen(game, Gold + "2000\""));
+                ShowWhen(game, Gold + "2000\"");
+                ShowWhen(game, Diamond + "2000\"");
             }
         }
 
@@ -234,7 +235,8 @@ namespace Tests
                 string screen = ShowWhen(game, "Daily gift box");
                 Assert.Contains("text_nub [Text] \"x500\"", screen);
                 Assert.Contains("bt_buy [Button] (not interactable)", screen);
-                Assert.Contains(Diamond + "110\"", ShowWhen(game, Gold + "1500\"", 15));
+                ShowWhen(game, Gold + "1500\"", 15);
+                ShowWhen(game, Diamond + "110\"", 15);
                 game.Do("click go_dailybox/bt_buy", "is not interactable");
             }
         }

@@ -63,8 +63,9 @@ namespace Tests
                 Assert.True(game.WaitFor("send Login_Req", 10, from), game.Output);
                 Assert.True(game.WaitFor("recv Login_Res", 10, from), game.Output);
                 // a server error on log-in shows alert 21
+                from = game.LineCount;
                 game.Server.Push(NetMsgEnum.Login_Res, new Login_Res { MResult = -3 });
-                Assert.True(game.WaitFor("recv Login_Res", 10, game.LineCount - 1));
+                Assert.True(game.WaitFor("recv Login_Res", 10, from));
                 Assert.Contains("Server error, please try again later.", game.Show());
                 // a bad account returns to the login window
                 game.Server.Push(NetMsgEnum.NeedLogin_Msg, new NeedLogin_Msg { MError = (int)EnumNeedLogin.ErrAccount });

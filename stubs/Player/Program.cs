@@ -33,6 +33,7 @@ namespace Player
             reader.Start();
 
             new GameObject("GameEntry").AddComponent<GameMain.GameEntry>();
+            Frame();
             while (!s_Lines.IsCompleted)
             {
                 if (s_Lines.TryTake(out string line))
