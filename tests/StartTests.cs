@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using GameMain;
 using GameMain.Msg;
 using Xunit;
@@ -70,7 +71,16 @@ namespace Tests
                 // a bad account returns to the login window
                 game.Server.Push(NetMsgEnum.NeedLogin_Msg, new NeedLogin_Msg { MError = (int)EnumNeedLogin.ErrAccount });
                 Assert.True(game.WaitFor("recv NeedLogin_Msg", 10, from), game.Output);
-                Assert.Contains("Login_Window", game.Show());
+                string screen = game.Show();
+                Assert.Contains("Login_Window", screen);
+                Assert.DoesNotContain("GameHall_Window", screen);
+                // logging in again shows one lobby, with its data
+                from = game.LineCount;
+                game.Login("alice");
+                Assert.True(game.WaitFor("DestroyUI Login_Window", 20, from), game.Output);
+                screen = game.Show();
+                Assert.Single(Regex.Matches(screen, "GameHall_Window"));
+                Assert.Contains("text_name [Text] \"alice\"", screen);
             }
         }
     }

@@ -78,11 +78,17 @@ namespace GameMain
             }
         }
 
+        /// <summary>
+        /// 隐藏各层下的所有窗口，热更层的窗口也在内。
+        /// </summary>
         public void CloseAllUI()
         {
-            foreach (UIBase ui in m_UIs.Values)
+            foreach (Transform layer in UILayerManagerCom.UIRoot.transform)
             {
-                ui.SetActive(false);
+                foreach (Transform ui in layer)
+                {
+                    ui.gameObject.SetActive(false);
+                }
             }
         }
     }
