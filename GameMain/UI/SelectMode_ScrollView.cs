@@ -27,6 +27,7 @@ namespace GameMain.UI
             {
                 SelectMode_Cell cell = GameObjectUtility.CreateGameObject(m_Template, content.gameObject).AddComponent<SelectMode_Cell>();
                 cell.name = m_Template.name + i;
+                cell.gameObject.SetActive(true);
                 cell.Init(i);
                 m_Ls_Cell.Add(cell);
             }

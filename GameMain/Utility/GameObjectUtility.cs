@@ -3,15 +3,13 @@ using UnityEngine;
 namespace GameMain
 {
     /// <summary>
-    /// 创建 GameObject：克隆预制体到父节点下并激活。
+    /// 创建 GameObject：克隆预制体到父节点下，激活状态与预制体相同。
     /// </summary>
     public static class GameObjectUtility
     {
         public static GameObject CreateGameObject(GameObject prefab, GameObject parent = null)
         {
-            GameObject go = parent == null ? Object.Instantiate(prefab) : Object.Instantiate(prefab, parent.transform);
-            go.SetActive(true);
-            return go;
+            return parent == null ? Object.Instantiate(prefab) : Object.Instantiate(prefab, parent.transform);
         }
 
         /// <summary>
