@@ -13,11 +13,17 @@ namespace GameMain.Net
         /// </summary>
         private const double ReconnectSeconds = 5;
 
+        /// <summary>
+        /// IsAutoPing 打开时自动 ping（GetTime_Req）的间隔（秒）。
+        /// </summary>
+        private const double PingSeconds = 3;
+
         private string m_Ip;
         private int m_Port;
         private bool m_AutoConnect = true;
         private bool m_Alerted;
         private DateTime m_LastConnectTime;
+        private DateTime m_LastPingTime;
         private DateTime? m_LockSendTime;
 
         public TcpPeer TcpPeer { get; private set; } = new TcpPeer();
@@ -33,7 +39,7 @@ namespace GameMain.Net
         public string Account { get; set; } = string.Empty;
 
         /// <summary>
-        /// 打开后，每次加锁消息的往返时间（毫秒）写入 GameDelay。
+        /// 打开后，连接期间每 PingSeconds 秒发一次 GetTime_Req，每次加锁消息的往返时间（毫秒）写入 GameDelay。
         /// </summary>
         public bool IsAutoPing { get; set; }
 
@@ -113,6 +119,11 @@ namespace GameMain.Net
             if (TcpPeer.State == TcpPeer.PeerState.Connected)
             {
                 m_Alerted = false;
+                if (IsAutoPing && m_LockSendTime == null && (DateTime.Now - m_LastPingTime).TotalSeconds >= PingSeconds)
+                {
+                    m_LastPingTime = DateTime.Now;
+                    SendLockMsg(MsgBase.CreateMsgBase(NetMsgEnum.ETC_GetTime_Req, new Msg.GetTime_Req()));
+                }
             }
             else if (TcpPeer.State == TcpPeer.PeerState.Closed)
             {
