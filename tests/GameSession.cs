@@ -113,6 +113,31 @@ namespace Tests
             }
         }
 
+        /// <summary>Shows the screen until it holds the text.</summary>
+        public string ShowWhen(string text, double seconds = 10)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            string screen;
+            while (!(screen = Show()).Contains(text) && DateTime.Now < end) { }
+            Assert.Contains(text, screen);
+            return screen;
+        }
+
+        /// <summary>A session whose server reads Player.json with the given (from, to) replacements.</summary>
+        public static GameSession WithPlayer(params string[] edits)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "Data", "Player.json");
+            string org = File.ReadAllText(path), data = org;
+            for (int i = 0; i < edits.Length; i += 2)
+            {
+                Assert.Contains(edits[i], data);
+                data = data.Replace(edits[i], edits[i + 1]);
+            }
+            File.WriteAllText(path, data);
+            try { return new GameSession(); }
+            finally { File.WriteAllText(path, org); }
+        }
+
         /// <summary>Starts and logs in as the account; the lobby is up when it returns.</summary>
         public void Login(string account)
         {

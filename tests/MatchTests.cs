@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -13,6 +14,7 @@ namespace Tests
         {
             var game = new GameSession(c => c.Replace("\"Round_Seconds\": 5", "\"Round_Seconds\": " + roundSeconds));
             game.Login("bob");
+            game.ShowWhen("text_gold [Text] \"1200\"");
             return game;
         }
 
@@ -54,7 +56,8 @@ namespace Tests
                 Assert.Contains("bt_search1", book);
                 Assert.DoesNotContain("bt_search2", book);
                 Assert.Contains("cell_sm3 [SelectMode_Cell]\n                bt_bk [Button]\n                img_icon [Image] sprite=GameLogo_4", book);
-                // skin 1 owned, skin 2 locked (banner)
+                // only the slots of game 1's two skins show: skin 1 owned, skin 2 locked (banner)
+                Assert.Equal(2, Regex.Matches(book, "item\\d+ \\[Image\\]").Count);
                 Assert.Contains("img_icon [Image] sprite=Skin_1\n                  img_duihao", book);
                 Assert.Contains("img_icon [Image] sprite=Skin_2\n                  img_jiaodai", book);
                 game.Do("click cell_sm1/bt_bk", "select 2");
@@ -77,8 +80,10 @@ namespace Tests
         [Fact]
         public void FriendBook_ShowsPassword_PaidSearchChecksPasswordAndGold()
         {
-            using (var game = Lobby())
+            // no rank mail: the skin leaves no gold
+            using (var game = GameSession.WithPlayer("\"m_mail_type\": 1", "\"m_mail_type\": -1"))
             {
+                game.Login("bob");
                 string book = OpenBook(game, 2);
                 Assert.Contains("text_pwd [Text] \"No password\"", book);
                 Assert.Contains("text_jinbi [Text] \"150\"", book);
@@ -140,7 +145,7 @@ namespace Tests
                 Assert.Contains("sprite=Stamp_Victory", reward);
                 game.Do("click img_ban/bt_confirm", "Play BkMusic 6000");
                 string lobby = Wait(game, 1);
-                Assert.Contains("text_gold [Text] \"1100\"", lobby);
+                Assert.Contains("text_gold [Text] \"1300\"", lobby);
                 Assert.Contains("bt_search1", lobby);
                 Assert.DoesNotContain("JieSuan_Window", lobby);
             }
@@ -176,8 +181,8 @@ namespace Tests
                 game.Send("click img_bk");
                 Wait(game, 1);
                 game.Do("click img_ban/bt_confirm", "Play BkMusic 6000");
-                // 1000 - 150 (failed room) - 150 + 100
-                Assert.Contains("text_gold [Text] \"800\"", Wait(game, 1));
+                // 1200 - 150 (failed room) - 150 + 100
+                Assert.Contains("text_gold [Text] \"1000\"", Wait(game, 1));
             }
         }
 

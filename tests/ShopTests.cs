@@ -26,6 +26,7 @@ namespace Tests
             using (var game = new GameSession())
             {
                 game.Login("alice");
+                game.ShowWhen("text_gold [Text] \"1200\"");
                 game.Do("click bt_propshop", "Play SoundEft 6304");
                 Assert.Contains("Please choose a skin first.", Click(game, "img_ban/bt_buy"));
                 // the tab of game type 3 lists its skin only; selecting it shows it
@@ -43,7 +44,7 @@ namespace Tests
                 screen = game.Show();
                 Assert.Contains("text_title [Text] \"New skin\"", screen);
                 Assert.Contains("text_name [Text] \"Game 1 Gold\"", screen);
-                Assert.Contains("text_gold [Text] \"0\"", screen);
+                Assert.Contains("text_gold [Text] \"200\"", screen);
                 game.Send("click Content/item(Clone)/bt_bk");
                 Assert.Contains("You already own this skin.", Click(game, "img_ban/bt_buy"));
                 // a failed reply
@@ -60,9 +61,10 @@ namespace Tests
             using (var game = new GameSession())
             {
                 game.Login("alice");
+                game.ShowWhen("text_gold [Text] \"110\"");
                 game.Do("click bt_gold", "StartGoldShop3");
                 const string gold = "go_svgold/sv_gold/Viewport/Content/item(Clone)/bt_buy";
-                // 50 diamonds for 3000 gold, twice: 100 diamonds spent
+                // 50 diamonds for 3000 gold, twice: 100 of the 110 diamonds spent
                 for (int i = 0; i < 2; i++)
                 {
                     Assert.Contains("text_price [Text] \"50\"", Click(game, gold));

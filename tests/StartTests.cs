@@ -19,10 +19,9 @@ namespace Tests
                 Assert.Contains("Login_Window", game.Show());
                 game.Login("alice");
                 Assert.True(game.WaitFor("send ETC_GetTime_Req"), game.Output);
-                Assert.True(game.WaitFor("Read Success"), game.Output);
-                string screen = game.Show();
+                // the bag, then the rank mail's 200 gold
+                string screen = game.ShowWhen("text_gold [Text] \"1200\"");
                 Assert.Contains("text_name [Text] \"alice\"", screen);
-                Assert.Contains("text_gold [Text] \"1000\"", screen);
                 Assert.Contains("text_rank [Text] \"Silver\"", screen);
                 // the rank mail's rewards and the guide for a new player
                 Assert.Contains("AlertGetProp_Window", screen);

@@ -546,6 +546,9 @@ namespace GameServer
                 case EnterMatching_Req r:
                     StartMatching(s, r);
                     break;
+                case ReadEmail_Req _:
+                    s.Send(NetMsgEnum.GetBag_Res, new GetBag_Res { MResult = 1, MBagMsg = m_Bag });
+                    break;
             }
         }
 
@@ -708,7 +711,7 @@ namespace GameServer
                 {
                     if (p.Id == m_User.Id)
                     {
-                        win = p.MGameResult == EGame_Result.Victory || p.MGameResult == EGame_Result.Win;
+                        win = p.MGameResult == EGame_Result.Victory;
                     }
                 }
             }
