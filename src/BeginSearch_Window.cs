@@ -327,6 +327,7 @@ namespace HotFix
         /// </summary>
         public void FinishMatch(Msg.StartGame_Data start_data)
         {
+            m_MatchingState = MatchingState.Matching_Finish;
             var player1 = start_data.MLsGamePlayerData[0];
             var player2 = start_data.MLsGamePlayerData[1];
             if (player1.Id == SyncData.Instance.m_VUserData_Msg.Value.Id)

@@ -141,8 +141,9 @@ namespace HotFix
        
         public virtual void Update(float elapsedTime)
         {
-            for (LinkedListNode<CNodeBehaviour> current = this.m_Childs.First; current != null; current = current.Next)
+            for (LinkedListNode<CNodeBehaviour> current = this.m_Childs.First, next; current != null; current = next)
             {
+                next = current.Next;
                 current.Value.Update(elapsedTime);
             }
         }

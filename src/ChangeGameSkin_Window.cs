@@ -45,15 +45,18 @@ namespace HotFix
                 m_stg.AddTogItem(item);
             }
             // The first skin is chosen by default; with no skins for this type the group has
-            // nothing to select.
+            // nothing to select, and confirm only closes.
             m_stg.SetDefault(0);
             m_SelectAct = selectact;
             m_bt_confirm.onClick.AddListener(() =>
             {
-                int skinid = m_stg.GetSelectSkinId();
-                // The callback is read when the button is clicked, so it is the one given in the
-                // latest SetGameType call.
-                m_SelectAct.InvokeGracefully(skinid);
+                if (m_stg.GetSelectTog() != null)
+                {
+                    int skinid = m_stg.GetSelectSkinId();
+                    // The callback is read when the button is clicked, so it is the one given in
+                    // the latest SetGameType call.
+                    m_SelectAct.InvokeGracefully(skinid);
+                }
                 this.Close();
             });
         }

@@ -474,12 +474,12 @@ namespace HotFix
 
 
         /// <summary>
-        /// Switching tabs clears the selection. Otherwise confirm could send an item from the
-        /// hidden list. The tick of the old selection is not cleared.
+        /// Switching tabs clears the selection and its tick. Otherwise confirm could send an item
+        /// from the hidden list.
         /// </summary>
         void SelectHeadTypeChange(PropShop_Window.LeftImg_Tag gk_tag)
         {
-            m_select_item=null;
+            SelectHeadItem(null);
             m_dfsl_gs = gk_tag;
             RefreshSv(gk_tag.m_gt);
             JianTouAct(gk_tag);

@@ -40,7 +40,7 @@ namespace HotFix
         public Color CTV_1 = Color.red;
         public Color CTV_2 = Color.blue;
         public Color CSHOP_ZI1 = Color.white;
-        public Color CSHOP_ZI2 = new Color(140f, 100f, 60f);
+        public Color CSHOP_ZI2 = new Color(140f / 255f, 100f / 255f, 60f / 255f);
         public static readonly float TSKIN_OPEN = 0.2f;
         public const int IMAXSKIN = 20;
 

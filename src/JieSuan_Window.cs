@@ -156,9 +156,9 @@ namespace HotFix
                 for (int i = 0; i < Ls_Ators.Count; i++)
                 {
                     int slightStarNum = m_nubstar;
-                    // Uses <=, so star index i lights when i <= count. A count of 0 lights one
-                    // star and a count of 2 lights three; a count of 5 or more lights all five.
-                    if (i <= slightStarNum)
+                    // Star index i lights when i < count. A count of 0 lights none and a count of
+                    // 2 lights two; a count of 5 or more lights all five.
+                    if (i < slightStarNum)
                     {
                         Ls_Ators[i].SetBool("liang", true);
                     }

@@ -412,7 +412,7 @@ namespace HotFix
             m_Go_Book = GameObjectUtility.CreateGameObject(1022, null);
             m_Bb_Book = m_Go_Book.GetComponentInChildren<MegaBookBuilder>("Book");
             m_Go_Book.transform.localPosition = new Vector3(0f, 0f, 30f);
-            m_Bb_Book.transform.localPosition.Set(0f, 0f, 40f);
+            m_Bb_Book.transform.localPosition = new Vector3(0f, 0f, 40f);
             m_Bb_Book.BuildPageMeshes();
             // The left and right UI roots are attached to the first two book pages, so they move
             // with the page mesh.
@@ -759,7 +759,7 @@ namespace HotFix
         {
             // Each skin slot is given 150 units of width. For example, 6 skins give 900.
             float width = 150 * count;
-            m_skin_rtf.rect.Set(0, 0, width, 0);
+            m_skin_rtf.sizeDelta = new Vector2(width, m_skin_rtf.sizeDelta.y);
         }
 
         #region 选择皮肤
@@ -789,6 +789,10 @@ namespace HotFix
             // This unsubscribes the rank panel from the shared rank event, as its constructor
             // subscribed it.
             m_Matching_Rank.RemoveEvent();
+            // The book and the two render textures are made by this window, not by its prefab.
+            Object.Destroy(m_Go_Book);
+            Object.Destroy(m_Game_Display.m_vp_dsp1.m_rimg_display.texture);
+            Object.Destroy(m_Game_Display.m_vp_dsp2.m_rimg_display.texture);
         }
 
         const int TDelay_Ator = 2;

@@ -52,6 +52,6 @@ namespace HotFix
         /// <summary>
         /// 方便易读
         /// </summary>
-        public static int Range(int min, int max) => (int)((max - min) * Value + min);
+        public static int Range(int min, int max) => min + (int)((max - min) * Value);
     }
 }

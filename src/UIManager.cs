@@ -180,10 +180,8 @@ namespace HotFix
             {
                 ui = CreateUIWindow<T>(uitype);
             }
-            // SetLayer here still sees the previous UI_Type; the new type is applied on the next
-            // line.
-            UILayerManagerCom.SetLayer(ui.UI_Type, ui.UIGo);
             ui.SetUIType(uitype);
+            UILayerManagerCom.SetLayer(ui.UI_Type, ui.UIGo);
             try
             {
                 ui.OnOpenUI();
@@ -192,6 +190,7 @@ namespace HotFix
             {
                 DebugHandler.LogError(strname + " OnOpen Exception: " + ee.ToString());
             }
+            ActionExtension.InvokeGracefully<UIWindowBase>(callback, ui);
             return ui as T;
         }
 

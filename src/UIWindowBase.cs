@@ -88,9 +88,7 @@ namespace HotFix
         protected void MoveToAct(GameObject go,Vector3 vstart,Vector3 vend)
         {
             go.transform.localPosition = vstart;
-            // Start is set in local space but DOMove tweens world position, so the two points must
-            // match only where the parent sits at the origin.
-            go.transform.DOMove(vend, 0.3f);
+            go.transform.DOLocalMove(vend, 0.3f);
         }
         protected void MoveToAct2(GameObject go,Vector3  vstart1,Vector3 v31, Vector3 v32, Vector3 v33)
         {

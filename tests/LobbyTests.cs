@@ -131,9 +131,12 @@ namespace Tests
                 game.Do("click img_ban/bt_confirm", "Play SoundEft 6301");
                 Assert.False(game.WaitFor("send ChangeHeadReq", 0.5, from));
                 game.Send("click 2:sv_head/Viewport/Content/item(Clone)/bt_bk");
+                Assert.Contains("img_duigou [Image, Animator] appear", game.Show());
                 game.Do("click img_ban/bt_confirm", "recv ChangeHeadRes");
                 Assert.Equal(2, Regex.Matches(game.ShowWhen("sprite=Head_2"), "img_icon \\[Image\\] sprite=Head_2").Count);
-                game.Send("click bt_changehead");
+                // the ticked cell's tick is gone when the window opens again
+                game.Do("click bt_changehead", "Play SoundEft 6304");
+                Assert.DoesNotContain("img_duigou [Image, Animator] appear", game.Show());
                 game.Send("click item2/bt_bk");
                 game.Send("click 2:sv_border/Viewport/Content/item(Clone)/bt_bk");
                 game.Do("click img_ban/bt_confirm", "recv ChangeHeadRes");

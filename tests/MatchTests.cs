@@ -138,6 +138,8 @@ namespace Tests
                 Assert.True(game.WaitFor("GameOver_Res1"), game.Output);
                 Assert.True(game.WaitFor("send MakeSettlement_Res"), game.Output);
                 Assert.Contains("text_name [Text, UITransitionEffect] \"Silver\"", Wait(game, 2));
+                // the star won lights one of Silver's five
+                Assert.Single(Regex.Matches(game.ShowWhen("img_star1 [Animator] liang"), "img_star\\d \\[Animator\\] liang"));
                 game.Do("click img_bk", "Play SoundEft 6305");
                 string reward = Wait(game, 3);
                 Assert.Contains("text_gold [Text] \"Gold: +100\"", reward);

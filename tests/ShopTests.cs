@@ -161,9 +161,15 @@ namespace Tests
                 skin.SetGameType(2, got.Add);
                 Press(skin, "grid", 2);
                 Press(skin, "bt_duihao");
+                // a game type with no skins: the tick only closes
+                skin = HotFix.UIManager.Instance.OpenUIWindow<ChangeGameSkin_Window>();
+                skin.SetGameType(99, got.Add);
+                Press(skin, "bt_duihao");
                 Assert.Equal(new[] { 3, 2, 4 }, got);
                 Assert.False(matching.GetActive() || type.GetActive() || skin.GetActive());
-                Assert.True(HotFix.UIManager.Instance.OpenUIWindow<MatchingFree_Window>().GetActive());
+                UIWindowBase opened = null;
+                Assert.True(HotFix.UIManager.Instance.OpenUIWindow<MatchingFree_Window>(GameMain.UI.UIType.Matching, w => opened = w).GetActive());
+                Assert.IsType<MatchingFree_Window>(opened);
             }
             finally
             {

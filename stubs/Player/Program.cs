@@ -172,6 +172,7 @@ namespace Player
                 if (c is Text text) extra += " \"" + Escape(text.text) + "\"";
                 else if (c is InputField input) extra += " input=\"" + Escape(input.text) + "\"";
                 else if (c is Image img && img.sprite != null) extra += " sprite=" + img.sprite.name;
+                else if (c is Animator ator) foreach (string b in ator.TrueBools) extra += " " + b;
                 if (c is Button bt && (!bt.enabled || !bt.interactable)) extra += " (not interactable)";
             }
             if (names.Length > 0) sb.Append(" [").Append(names).Append(']');

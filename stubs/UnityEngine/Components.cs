@@ -42,6 +42,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
         public bool GetBool(string name) { return m_Bools.TryGetValue(name, out bool v) && v; }
+        /// <summary>The bools and triggers that are set (the player's show prints them).</summary>
+        public IEnumerable<string> TrueBools { get { foreach (var b in m_Bools) if (b.Value) yield return b.Key; } }
         public void SetTrigger(string name) { m_Bools[name] = true; }
         public void SetInteger(string name, int value) { m_Ints[name] = value; }
         public int GetInteger(string name) { return m_Ints.TryGetValue(name, out int v) ? v : 0; }
