@@ -126,7 +126,13 @@ namespace Tests
         /// <summary>A session whose server reads Player.json with the given (from, to) replacements.</summary>
         public static GameSession WithPlayer(params string[] edits)
         {
-            string path = Path.Combine(AppContext.BaseDirectory, "Data", "Player.json");
+            return WithData("Player.json", edits);
+        }
+
+        /// <summary>A session whose server reads the data file with the given (from, to) replacements.</summary>
+        public static GameSession WithData(string file, params string[] edits)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "Data", file);
             string org = File.ReadAllText(path), data = org;
             for (int i = 0; i < edits.Length; i += 2)
             {

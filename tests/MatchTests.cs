@@ -122,8 +122,11 @@ namespace Tests
         [Fact]
         public void Search_CancelCloses_RoomMatchSettles_ConfirmReturnsToLobby()
         {
-            using (var game = Lobby())
+            // a room that opens 9 s after the confirm: the versus animation runs past the confirm's 10 s
+            using (var game = GameSession.WithData("Server.json", "\"room_seconds\": 0.5", "\"room_seconds\": 9"))
             {
+                game.Login("bob");
+                game.ShowWhen("text_gold [Text] \"1200\"");
                 OpenBook(game, 1);
                 game.Do("click bt_search1", "recv EnterMatching_Res");
                 Assert.Contains("text_name [Text, UIEft_TVName] \"Searching...\"", game.Show());
@@ -131,6 +134,7 @@ namespace Tests
                 Assert.DoesNotContain("BeginSearch_Window", Wait(game, 2));
                 game.Do("click bt_search1", "recv ConfirmMatching_Req");
                 game.Do("click bt_cancle", "button bt_cancle is not interactable");
+                game.ShowWhen("img_vs", 20);
                 Assert.True(game.WaitFor("[Kcp] send GameOver_Req", 30), game.Output);
                 string output = game.Output;
                 Assert.Contains("[Kcp] recv NeedEnterRoom_Req", output);

@@ -105,10 +105,11 @@ namespace GameServer
         private MakeSettlement_Req m_SettleWin;
         private MakeSettlement_Req m_SettleLose;
         /// <summary>付费匹配（2 好友、3 排位）开房的金币；在主服务器上对局的游戏类型；
-        /// 开房后多久之内报来的结束算客户端数据错误；机器人多久后离开房间（之后报来的结束算对方逃跑）。</summary>
+        /// 开房后多久之内报来的结束算客户端数据错误；机器人多久后离开房间（之后报来的结束算对方逃跑）；
+        /// 确认匹配后多久开好房间。</summary>
         private int m_RoomPrice;
         private List<int> m_MainServerGameTypes = new List<int>();
-        private double m_MinGameSeconds, m_BotEscapeSeconds;
+        private double m_MinGameSeconds, m_BotEscapeSeconds, m_RoomSeconds;
 
         /// <summary>
         /// GameMain 的表（输出目录 Assets/Tables）：id → 行。
@@ -159,6 +160,7 @@ namespace GameServer
                 }
                 m_MinGameSeconds = doc.RootElement.GetProperty("min_game_seconds").GetDouble();
                 m_BotEscapeSeconds = doc.RootElement.GetProperty("bot_escape_seconds").GetDouble();
+                m_RoomSeconds = doc.RootElement.GetProperty("room_seconds").GetDouble();
             }
             m_GoldShop_Table = ReadTable("GoldShop_Table");
             m_PropShop_Table = ReadTable("PropShop_Table");
@@ -566,7 +568,7 @@ namespace GameServer
         #region 匹配、房间（UDP）、结算
 
         /// <summary>
-        /// 匹配到档案里的机器人：稍后推 ConfirmMatching_Req，再推 CreateRoom_Req（房间地址 + 双方开局数据）。
+        /// 匹配到档案里的机器人：稍后推 ConfirmMatching_Req，room_seconds 后再推 CreateRoom_Req（房间地址 + 双方开局数据）。
         /// 付费匹配而档案里的金币不够开房时 CreateRoom_Req 的结果为 -1；main_server_game_types 的游戏类型在主服务器上对局（服务器类型 1）。
         /// </summary>
         private void StartMatching(Session s, EnterMatching_Req req)
@@ -583,7 +585,7 @@ namespace GameServer
                     }
                     s.Send(NetMsgEnum.ConfirmMatching_Req, new ConfirmMatching_Req());
                 }
-                await Task.Delay(500);
+                await Task.Delay(TimeSpan.FromSeconds(m_RoomSeconds));
                 lock (m_Lock)
                 {
                     if (s.MatchVersion != version || !m_Running)
