@@ -122,8 +122,8 @@ namespace Tests
         [Fact]
         public void Search_CancelCloses_RoomMatchSettles_ConfirmReturnsToLobby()
         {
-            // a room that opens 9 s after the confirm: the versus animation runs past the confirm's 10 s
-            using (var game = GameSession.WithData("Server.json", "\"room_seconds\": 0.5", "\"room_seconds\": 9"))
+            // a room that opens 8 s after the confirm: the match starts 1 s before the confirm's 10 s are up, the versus shows 1 s after
+            using (var game = GameSession.WithData("Server.json", "\"room_seconds\": 0.5", "\"room_seconds\": 8"))
             {
                 game.Login("bob");
                 game.ShowWhen("text_gold [Text] \"1200\"");
