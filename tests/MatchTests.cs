@@ -32,6 +32,15 @@ namespace Tests
             return game.Show();
         }
 
+        /// <summary>Taps the rank panel's background until the won settlement shows: taps count once the star animation has ended.</summary>
+        private static void CloseRankPanel(GameSession game)
+        {
+            int from = game.LineCount, taps = 0;
+            do game.Send("click img_bk");
+            while (!game.WaitFor("Play SoundEft 6305", 1, from) && ++taps < 10);
+            Assert.True(taps < 10, game.Output);
+        }
+
         private static string Since(GameSession game, int from)
         {
             return string.Join("\n", game.Output.Split('\n').Skip(from));
@@ -144,7 +153,7 @@ namespace Tests
                 Assert.Contains("text_name [Text, UITransitionEffect] \"Silver\"", Wait(game, 2));
                 // the star won lights one of Silver's five
                 Assert.Single(Regex.Matches(game.ShowWhen("img_star1 [Animator] liang"), "img_star\\d \\[Animator\\] liang"));
-                game.Do("click img_bk", "Play SoundEft 6305");
+                CloseRankPanel(game);
                 string reward = Wait(game, 3);
                 Assert.Contains("text_gold [Text] \"Gold: +100\"", reward);
                 Assert.Contains("text_name [Text] \"Robot\"", reward);
@@ -183,8 +192,7 @@ namespace Tests
                 Match(game, "bt_search2", "[Tcp] send GameOver_Req");
                 Assert.True(game.WaitFor("send MakeSettlement_Res"), game.Output);
                 Assert.DoesNotContain("[Kcp]", game.Output);
-                Wait(game, 2);
-                game.Send("click img_bk");
+                CloseRankPanel(game);
                 Wait(game, 1);
                 game.Do("click img_ban/bt_confirm", "Play BkMusic 6000");
                 // 1200 - 150 (failed room) - 150 + 100
