@@ -190,7 +190,7 @@ namespace HotFix
             {
                 DebugHandler.LogError(strname + " OnOpen Exception: " + ee.ToString());
             }
-            ActionExtension.InvokeGracefully<UIWindowBase>(callback, ui);
+            callback.InvokeGracefully(ui);
             return ui as T;
         }
 
