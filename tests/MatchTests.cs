@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 7: the matching book, room password, rank rules, search, room, game over, settlement, guide match, disconnect.
+    /// The matching book, room password, rank rules, search, room, game over, settlement, guide match, disconnect.
     /// </summary>
     public class MatchTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 8: the skin shop, the gold shop, the GM tool and the picker windows.
+    /// The skin shop, the gold shop, the GM tool and the picker windows.
     /// </summary>
     public class ShopTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 5: the start, the log-in to the lobby, Procedure_Test.
+    /// The start, the log-in to the lobby, Procedure_Test.
     /// </summary>
     public class StartTests
     {
