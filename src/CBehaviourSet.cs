@@ -112,9 +112,7 @@ namespace HotFix
         public T GetCBehaviour<T>() where T : class
         {
 
-            Type interfaceType = typeof(T);
-
-            return GetCBehaviour(interfaceType) as T;
+            return GetCBehaviour(typeof(T)) as T;
         }
 
         /// <summary>
@@ -173,9 +171,7 @@ namespace HotFix
 
         public T CreateCBehaviour<T>() where T : CBehaviour
         {
-            Type interfaceType = typeof(T);
-
-            return CreateCBehaviour(interfaceType) as T;
+            return CreateCBehaviour(typeof(T)) as T;
         }
 
         public CBehaviour CreateCBehaviour(Type moduleType)

@@ -174,16 +174,16 @@ namespace HotFix
                 
 
                 over_Data = new GameOver_Data();
-                GameOverPlayerData GameOver_Data = new GameOverPlayerData();
+                GameOverPlayerData over_player1 = new GameOverPlayerData();
                 
-                GameOver_Data.Id= 1;
-                GameOver_Data.MGameResult = EGame_Result.Win;
-                over_Data.MLsGameOverPlayerData.Add(GameOver_Data);
+                over_player1.Id= 1;
+                over_player1.MGameResult = EGame_Result.Win;
+                over_Data.MLsGameOverPlayerData.Add(over_player1);
 
-                GameOverPlayerData GameOver_Data2 = new GameOverPlayerData();
-                GameOver_Data2.Id= 2;
-                GameOver_Data2.MGameResult = EGame_Result.Lose;
-                over_Data.MLsGameOverPlayerData.Add(GameOver_Data2);
+                GameOverPlayerData over_player2 = new GameOverPlayerData();
+                over_player2.Id= 2;
+                over_player2.MGameResult = EGame_Result.Lose;
+                over_Data.MLsGameOverPlayerData.Add(over_player2);
 
                 // Sets the rank to MStars + 1, which is 2 with the values above; the head bar
                 // listens to m_IRank and refreshes.

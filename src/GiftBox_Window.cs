@@ -114,11 +114,11 @@ namespace HotFix
 
         private PropShop_Window.LeftImg_Tag AddXuanZeGroup(GameObject go_Tag,int index)
         {
-            PropShop_Window.LeftImg_Tag GoldShop_Tag = new PropShop_Window.LeftImg_Tag(go_Tag);
-            GoldShop_Tag.SetData(index);
-            GoldShop_Tag.m_Act_Click = SelectGoldTypeChange;
-            m_GiftBox_TagGroup.AddTogItem(GoldShop_Tag);
-            return GoldShop_Tag;
+            PropShop_Window.LeftImg_Tag gk_tag = new PropShop_Window.LeftImg_Tag(go_Tag);
+            gk_tag.SetData(index);
+            gk_tag.m_Act_Click = SelectGoldTypeChange;
+            m_GiftBox_TagGroup.AddTogItem(gk_tag);
+            return gk_tag;
         }
 
 

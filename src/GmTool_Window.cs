@@ -36,12 +36,11 @@ namespace HotFix
         /// GM 生成邮件奖励内容
         public Item_Msg Create(int id, int nub)
         {
-            Item_Msg item = new Item_Msg()
+            return new Item_Msg()
             {
                 Id = id,
                 Nub = nub
             };
-            return item;
         }
 
         /// <summary>
@@ -170,8 +169,8 @@ namespace HotFix
             }
             );
             AddTcpEvent(NetMsgEnum.SC_SetDailyLimitMoney, (MsgBase ma, object obj) => {
-                SetDailyLimitMoney_Res sece = ma.Deserialize<SetDailyLimitMoney_Res>();
-                if (sece.MResult > 0)
+                SetDailyLimitMoney_Res setdailymoney_res = ma.Deserialize<SetDailyLimitMoney_Res>();
+                if (setdailymoney_res.MResult > 0)
                 {
                     HotFixCommon.Instance.AlertText("Sucess");
                 }
@@ -228,13 +227,13 @@ namespace HotFix
                 m_bt_confirm = m_go.GetComponentInChildren<UnityEngine.UI.Button>("bt_confirm");
                 m_bt_confirm.onClick.AddListener(() =>
                 {
-                    Set_RankStar_Req Add_Mail_Req = new Set_RankStar_Req();
+                    Set_RankStar_Req set_RankStar_Req = new Set_RankStar_Req();
                     // uint.Parse throws on empty, non-numeric, negative or too large text, so the
                     // click ends before anything is sent.
-                    Add_Mail_Req.MId = uint.Parse(gmtool_wd.m_ipf_id.text);
-                    Add_Mail_Req.MIstar = int.Parse(m_ipf_nub.text);
+                    set_RankStar_Req.MId = uint.Parse(gmtool_wd.m_ipf_id.text);
+                    set_RankStar_Req.MIstar = int.Parse(m_ipf_nub.text);
                     
-                    Singleton<NetWorkManagerComponent>.Instance.TcpNetWorkManager.SendLockMsg(MsgBase.CreateMsgBase(NetMsgEnum.CS_Set_RankStar, Add_Mail_Req));
+                    Singleton<NetWorkManagerComponent>.Instance.TcpNetWorkManager.SendLockMsg(MsgBase.CreateMsgBase(NetMsgEnum.CS_Set_RankStar, set_RankStar_Req));
                 });
 
 
@@ -324,12 +323,12 @@ namespace HotFix
                 m_ipf_nub = m_go.GetComponentInChildren<UnityEngine.UI.InputField>("ipf_nub");
                 m_bt_confirm.onClick.AddListener(() =>
                 {
-                    SetUserGuide_Req set_Gold_Req = new SetUserGuide_Req();
+                    SetUserGuide_Req set_Guide_Req = new SetUserGuide_Req();
 
-                    set_Gold_Req.MId = uint.Parse(gmtool_wd.m_ipf_id.text);
-                    set_Gold_Req.MIguide = int.Parse(m_ipf_nub.text);
+                    set_Guide_Req.MId = uint.Parse(gmtool_wd.m_ipf_id.text);
+                    set_Guide_Req.MIguide = int.Parse(m_ipf_nub.text);
 
-                    Singleton<NetWorkManagerComponent>.Instance.TcpNetWorkManager.SendLockMsg(MsgBase.CreateMsgBase(NetMsgEnum.CS_SetUserGuide, set_Gold_Req));
+                    Singleton<NetWorkManagerComponent>.Instance.TcpNetWorkManager.SendLockMsg(MsgBase.CreateMsgBase(NetMsgEnum.CS_SetUserGuide, set_Guide_Req));
                 }
                 );
             }
@@ -437,15 +436,13 @@ namespace HotFix
                         Add_Mail_Req.MMailMsg.MMailType = -1;
                     }
 
-                    string[] t = new string[0];
                     // Split always returns at least one element, so empty text still runs the loop
                     // once and fails there.
-                    t = m_ipf_item.text.Split('|');
+                    string[] t = m_ipf_item.text.Split('|');
 
                     for (int i = 0; i < t.Length; i++)
                     {
-                        string[] s = new string[0];
-                        s = t[i].Split(',');
+                        string[] s = t[i].Split(',');
                         // An entry with no comma has no s[1] and throws IndexOutOfRangeException;
                         // extra fields after the count are ignored.
                         Item_Msg itm = gmtool_wd.Create(int.Parse(s[0]), int.Parse(s[1]));

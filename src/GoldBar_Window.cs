@@ -211,13 +211,13 @@ namespace HotFix
             m_gold_bar.ScaleAct(m_gold_bar.m_img_diamond.gameObject);
             for (int i = 0; i < ls_tmpgo.Count; i++)
             {
-                GameObject tmp_gold = ls_tmpgo[i];
-                tmp_gold.transform.DOPath(GetDiamond_Path(tmp_gold), 1f).onComplete = () =>
+                GameObject tmp_diamond = ls_tmpgo[i];
+                tmp_diamond.transform.DOPath(GetDiamond_Path(tmp_diamond), 1f).onComplete = () =>
                 {
-                    int inub = (int)Mathf.Lerp(inub1, inub2, (float)(ls_tmpgo.IndexOf(tmp_gold) + 1) / (float)ls_tmpgo.Count);
+                    int inub = (int)Mathf.Lerp(inub1, inub2, (float)(ls_tmpgo.IndexOf(tmp_diamond) + 1) / (float)ls_tmpgo.Count);
                     m_gold_bar.SetDiamondAct(inub);
                     PlaySoundEft(6316);
-                    Object.Destroy(tmp_gold);
+                    Object.Destroy(tmp_diamond);
                     m_gold_bar.PlayDiamondEft();
                 };
 
@@ -307,9 +307,9 @@ namespace HotFix
                 m_text_gold.text = igold.ToString();
             }
 
-            public void SetDiamondAct(int igold)
+            public void SetDiamondAct(int idiamond)
             {
-                m_text_diamond.text = igold.ToString();
+                m_text_diamond.text = idiamond.ToString();
             }
 
             public void ScaleAct(GameObject go)

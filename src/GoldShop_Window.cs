@@ -228,26 +228,26 @@ namespace HotFix
         {
             // The arrow first overshoots 10 units past the target, toward the side away from where
             // it starts, then settles back onto the tag's y.
-            var MoreVector2 = gk_tag.Go.transform.localPosition.y + 10.0f;
+            var overshoot_y = gk_tag.Go.transform.localPosition.y + 10.0f;
 
             if (gk_tag.Go.transform.localPosition.y < m_img_jiantou.transform.localPosition.y)
             {
-                MoreVector2 = gk_tag.Go.transform.localPosition.y - 10.0f;
+                overshoot_y = gk_tag.Go.transform.localPosition.y - 10.0f;
             }
 
-            var toVector2 = gk_tag.Go.transform.localPosition.y;
+            var target_y = gk_tag.Go.transform.localPosition.y;
             // Exact float equality; when already aligned no tween is started, which also skips the
             // overshoot.
-            if (m_img_jiantou.transform.localPosition.y == toVector2)
+            if (m_img_jiantou.transform.localPosition.y == target_y)
             {
                 return;
             }
 
-            Sequence vector2_Sequence = DOTween.Sequence();
+            Sequence seq = DOTween.Sequence();
 
-            vector2_Sequence.Append(m_img_jiantou.transform.DOLocalMoveY(MoreVector2, HotFixCommon.TUI_OPEN2));
+            seq.Append(m_img_jiantou.transform.DOLocalMoveY(overshoot_y, HotFixCommon.TUI_OPEN2));
 
-            vector2_Sequence.Append(m_img_jiantou.transform.DOLocalMoveY(toVector2, HotFixCommon.TUI_OPEN3));
+            seq.Append(m_img_jiantou.transform.DOLocalMoveY(target_y, HotFixCommon.TUI_OPEN3));
         }
 
         private PropShop_Window.LeftImg_Tag AddXuanZeGroup(GameObject go_Tag, int index)

@@ -94,9 +94,9 @@ namespace HotFix
         /// <summary>
         /// 金条动画
         /// </summary>
-        public void ShowGoldBar_Action(RepeatedField<Item_Msg> m_Ls_PropItem)
+        public void ShowGoldBar_Action(RepeatedField<Item_Msg> ls_items)
         {
-            m_Ls_PropItem.Foreach(delegate(Item_Msg item)
+            ls_items.Foreach(delegate(Item_Msg item)
             {
                 // Each gold or diamond entry opens the bar and starts its own coroutine. Other
                 // item ids are ignored.
@@ -111,10 +111,10 @@ namespace HotFix
                 }
                 else if (item.Id == (int) PropType.Diamond)
                 {
-                    GoldBar_Window dc = TInstance<HotFixCommon>.Instance.ShowGoldBar();
+                    GoldBar_Window gb = TInstance<HotFixCommon>.Instance.ShowGoldBar();
                     int org = SyncData.Instance.m_VBag_Msg.Value.Diamond;
                     int des = SyncData.Instance.m_VBag_Msg.Value.Diamond + item.Nub;
-                    Singleton<WorkScheduler>.Instance.StartCoroutine(dc.Diamond_Action(org, des));
+                    Singleton<WorkScheduler>.Instance.StartCoroutine(gb.Diamond_Action(org, des));
                 }
             });
         }
@@ -329,9 +329,9 @@ namespace HotFix
                 // The reward format is "id,count" pairs joined by '|'. For example "1001,5|1002,3"
                 // gives two entries: 5 of prop 1001 and 3 of prop 1002.
                 string[] Ls_reward_str = gr.reward.Split('|');
-                foreach (var VARIABLE in Ls_reward_str)
+                foreach (var reward_str in Ls_reward_str)
                 {
-                    string[] Ls_reward = VARIABLE.Split(',');
+                    string[] Ls_reward = reward_str.Split(',');
                     // A piece without exactly two parts is skipped. A non-numeric part makes
                     // int.Parse throw.
                     if (Ls_reward.Length == 2)
@@ -813,8 +813,7 @@ namespace HotFix
         public Procedure_Game Get_Procedure_Game()
         {
             var mgr = Singleton<ProcedureManagerComponent>.Instance.ProcedureManager;
-            Procedure_Game pg = (Procedure_Game) mgr.Fsm.GetState<Procedure_Game>();
-            return pg;
+            return (Procedure_Game) mgr.Fsm.GetState<Procedure_Game>();
         }
 
         /// <summary>
@@ -832,8 +831,7 @@ namespace HotFix
         public Procedure_GameGuide Get_Procedure_GameGuide()
         {
             var mgr = Singleton<ProcedureManagerComponent>.Instance.ProcedureManager;
-            Procedure_GameGuide pgg = (Procedure_GameGuide)mgr.Fsm.GetState<Procedure_GameGuide>();
-            return pgg;
+            return (Procedure_GameGuide)mgr.Fsm.GetState<Procedure_GameGuide>();
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace HotFix
             {
                 m_go = go;
                 m_uihead = new UIHead(go);
-                m_uirank = new UIRank(UnityExtension.FindChild(go, "go_rank"));
+                m_uirank = new UIRank(go.FindChild("go_rank"));
                 m_text_name = m_go.GetComponentInChildren<Text>("text_name");
             }
             public void SetGpData(Msg.GamePlayerData gpd)
@@ -155,10 +155,9 @@ namespace HotFix
                 m_nubstar = Math.Abs(nub);
                 for (int i = 0; i < Ls_Ators.Count; i++)
                 {
-                    int slightStarNum = m_nubstar;
                     // Star index i lights when i < count. A count of 0 lights none and a count of
                     // 2 lights two; a count of 5 or more lights all five.
-                    if (i < slightStarNum)
+                    if (i < m_nubstar)
                     {
                         Ls_Ators[i].SetBool("liang", true);
                     }
@@ -365,7 +364,7 @@ namespace HotFix
                     seq.AppendCallback(() =>
                     {
                         m_bCanClose_Zhanshi = true;
-                    }); ;
+                    });
                 }
                 else
                 {
@@ -386,7 +385,7 @@ namespace HotFix
                     seq.AppendCallback(() =>
                     {
                         m_bCanClose_Zhanshi = true;
-                    }); ;
+                    });
                 }
             }
             else//星级未发生变化

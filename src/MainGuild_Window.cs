@@ -61,8 +61,8 @@ namespace HotFix
             else if (m_IGuid == 2)
             {
                 m_guild_role.ChangeText(GetText(36));
-                Vector3 m_v3pos = new Vector3(-550, -100, 0);
-                m_guild_mask.m_guild_maozhua.m_go_maozhua.transform.localPosition = m_v3pos;
+                Vector3 v3pos = new Vector3(-550, -100, 0);
+                m_guild_mask.m_guild_maozhua.m_go_maozhua.transform.localPosition = v3pos;
                 m_ator_mask.SetTrigger("guild1");
                 m_guild_mask.Tishi_Appear(Vector3.zero);
                 m_guild_mask.m_ator_tishi.SetBool("tishi2", true);

@@ -112,7 +112,7 @@ namespace HotFix
             {
                 // This removes only the children whose name contains the clone suffix. The six
                 // templates and the end effect survive for reuse.
-                m_go_part.gameObject.DestoryChildWhereNameContain(Str_Clone);
+                m_go_part.DestoryChildWhereNameContain(Str_Clone);
             }
 
             public void ChangeAnim(string str_url)
@@ -337,8 +337,8 @@ namespace HotFix
         public override void OnInitUI(GameObject go, uint id, UIType uitp, string UIName)
         {
             base.OnInitUI(go, id, uitp, UIName);
-            m_Go_Left = FindGameObject("left/left").gameObject;
-            m_Go_Right = FindGameObject("right/right").gameObject;
+            m_Go_Left = FindGameObject("left/left");
+            m_Go_Right = FindGameObject("right/right");
 
             m_Select_MatchingType = TInstance<GameCommon>.Instance.GetDefaultMatchingType();
             m_Select_Pwd = TInstance<GameCommon>.Instance.GetDefaultPwd();
@@ -416,8 +416,8 @@ namespace HotFix
             m_Bb_Book.BuildPageMeshes();
             // The left and right UI roots are attached to the first two book pages, so they move
             // with the page mesh.
-            m_Bb_Book.pages[0].objects[0].obj = FindGameObject("left").gameObject;
-            m_Bb_Book.pages[1].objects[0].obj = FindGameObject("right").gameObject;
+            m_Bb_Book.pages[0].objects[0].obj = FindGameObject("left");
+            m_Bb_Book.pages[1].objects[0].obj = FindGameObject("right");
 
             m_Bb_Book.rebuildmeshes = true;
             m_Go_Right.transform.Find("sv_sm/Content/cell_sm").gameObject.SetActive(false);
@@ -692,8 +692,7 @@ namespace HotFix
 
         List<int> GetAllGameType()
         {
-            List<int> ls_gametype = new List<int>() { 1 ,2,3,4};
-            return ls_gametype;
+            return new List<int>() { 1 ,2,3,4};
         }
 
         /// <summary>
@@ -825,15 +824,15 @@ namespace HotFix
             m_Go_Book.transform.localScale = v3_bk1;
             m_Go_Book.SetActive(true);
             Sequence seq = DOTween.Sequence();
-            _ = seq.Append(m_Go_Book.transform.DOScale(v3_bk2, HotFixCommon.TBOOK_OPEN).SetEase(Ease.OutCubic));
-            _ = seq.AppendCallback(() =>
+            seq.Append(m_Go_Book.transform.DOScale(v3_bk2, HotFixCommon.TBOOK_OPEN).SetEase(Ease.OutCubic));
+            seq.AppendCallback(() =>
               {
                   base.OnOpenUI();
                   Play_Fanshu_Sound();
                   m_Bb_Book.NextPage();
               });
-            _ = seq.AppendInterval(HotFixCommon.TUI_OPEN);
-            _ = seq.AppendCallback(BookUI_AppearAct);
+            seq.AppendInterval(HotFixCommon.TUI_OPEN);
+            seq.AppendCallback(BookUI_AppearAct);
         }
 
         public override void OnCloseUI()
@@ -847,13 +846,13 @@ namespace HotFix
             Sequence seq = DOTween.Sequence();
             // The window is hidden only after BOOK_CLOSE, so the page-close animation plays first.
             // The book then shrinks.
-            _ = seq.PrependInterval(HotFixCommon.BOOK_CLOSE);
-            _ = seq.AppendCallback(() =>
+            seq.PrependInterval(HotFixCommon.BOOK_CLOSE);
+            seq.AppendCallback(() =>
               {
                   base.SetActive(false);
               });
-            _ = seq.Append(m_Go_Book.transform.DOScale(v3_bk1, HotFixCommon.TBOOK_OPEN).SetEase(Ease.InCubic));
-            _ = seq.AppendCallback(() =>
+            seq.Append(m_Go_Book.transform.DOScale(v3_bk1, HotFixCommon.TBOOK_OPEN).SetEase(Ease.InCubic));
+            seq.AppendCallback(() =>
               {
                   // The book is reset to page 0 and its rotation is cleared, so the next OnOpenUI
                   // starts from a closed book.

@@ -251,15 +251,15 @@ namespace HotFix
         /// <param name="param"></param>
         public void InGameDrops_Act(object psender, object param)
         {
-            var ppb = TInstance<HotFixCommon>.Instance.Get_Procedure_Game();
+            var procedure = TInstance<HotFixCommon>.Instance.Get_Procedure_Game();
 
             // The IsStop check makes the window open and Stop run only once, even if the event
             // fires again.
-            if (null != ppb && !ppb.GamePlayer.IsStop)
+            if (null != procedure && !procedure.GamePlayer.IsStop)
             {
                 UIManager.Instance.OpenInstanceUIWindow<InGameDrops_Window>(UIType.UI);
 
-                ppb.GamePlayer.Stop();
+                procedure.GamePlayer.Stop();
             }
         }
 
@@ -281,8 +281,7 @@ namespace HotFix
                 var req = new GameOver_Req();
 
                 // psender is expected to be GameOver_Data; any other type gives null through 'as'.
-                var data = (psender as GameOver_Data);
-                req.MGameOverData = data;
+                req.MGameOverData = psender as GameOver_Data;
                 req.MStartGameData = procedure.Cache_StartGame_Data;
 
                 //判断输赢
@@ -439,15 +438,15 @@ namespace HotFix
                     return;
                 }
                 //创建流程
-                Procedure_Game nodeb = new Procedure_Game();
-                nodeb.IServer_Type = (int)EnumSvrType.Room;
+                Procedure_Game procedure = new Procedure_Game();
+                procedure.IServer_Type = (int)EnumSvrType.Room;
                 var fsm = GameFramework.Singleton<ProcedureManagerComponent>.Instance.ProcedureManager.Fsm;
                 // The state is registered and switched to before SetLoadData, so the room and
                 // start data reach Procedure_Game after the switch.
-                fsm.CreateFsmState(nodeb);
+                fsm.CreateFsmState(procedure);
                 fsm.ChangeState<Procedure_Game>();
 
-                nodeb.SetLoadData(enterRoom_Res.MRoomData, enterRoom_Res.MStartGameData);
+                procedure.SetLoadData(enterRoom_Res.MRoomData, enterRoom_Res.MStartGameData);
             }
             else
             {

@@ -472,24 +472,20 @@ namespace HotFix
         /// <param name="gk_tag"></param>
         void JianTouAct(LeftImg_Tag gk_tag)
         {
-
+            var overshoot_y = gk_tag.Go.transform.localPosition.y + 10;
+            if (gk_tag.Go.transform.localPosition.y < m_img_jiantou.transform.localPosition.y)
             {
-                var y = gk_tag.Go.transform.localPosition.y + 10;
-                if (gk_tag.Go.transform.localPosition.y < m_img_jiantou.transform.localPosition.y)
-                {
-                    y = gk_tag.Go.transform.localPosition.y - 10;
-                }
-                float z = gk_tag.Go.transform.localPosition.y;
-                if (m_img_jiantou.transform.localPosition.y == z)
-                {
-                    return;
-                }
-
-                var sq = DOTween.Sequence();
-                sq.Append(m_img_jiantou.transform.DOLocalMoveY(y, HotFixCommon.TUI_OPEN2, false));
-                sq.Append(m_img_jiantou.transform.DOLocalMoveY(z, HotFixCommon.TUI_OPEN3, false));
-
+                overshoot_y = gk_tag.Go.transform.localPosition.y - 10;
             }
+            float target_y = gk_tag.Go.transform.localPosition.y;
+            if (m_img_jiantou.transform.localPosition.y == target_y)
+            {
+                return;
+            }
+
+            var sq = DOTween.Sequence();
+            sq.Append(m_img_jiantou.transform.DOLocalMoveY(overshoot_y, HotFixCommon.TUI_OPEN2));
+            sq.Append(m_img_jiantou.transform.DOLocalMoveY(target_y, HotFixCommon.TUI_OPEN3));
         }
 
 

@@ -6,7 +6,6 @@ using GameMain.Table;
 using GameMain;
 using UnityEngine.Events;
 using DG.Tweening;
-using System.Diagnostics;
 
 namespace HotFix
 {
@@ -104,7 +103,6 @@ namespace HotFix
 
         private bool IsPlaying()
         {
-            var tls = DOTween.TweensByTarget(m_go);
             if (DOTween.TweensByTarget(m_go) == null)
             {
                 return true;
@@ -119,7 +117,6 @@ namespace HotFix
             // Scales up to 1.25 over 0.1 s, then to V3_SCALE2 over 0.05 s.
             HotFixCommon.Instance.Scale2Act(m_go, V3_Select, 0.1f, HotFixCommon.V3_SCALE2, 0.05f);
         }
-        [DebuggerHidden]
         private void ClickSelect()
         {
             Select_Click();

@@ -244,7 +244,7 @@ namespace HotFix
                 return;
             }
             // The callback runs before OnCloseUI, so it still sees the window active.
-            ActionExtension.InvokeGracefully<UIWindowBase>(callback, UI);
+            callback.InvokeGracefully(UI);
             UI.OnCloseUI();
         }
         public T GetUIList<T>() where T : List<UIWindowBase>
