@@ -1,6 +1,7 @@
 // Replacement for the game's GameCommon: table look-ups, defaults, names, sprites and colours shared by the windows.
 using System.Collections.Generic;
 using GameFramework;
+using GameMain.Msg;
 using GameMain.Table;
 using Spine.Unity;
 using UnityEngine;
@@ -12,10 +13,6 @@ namespace GameMain
     /// </summary>
     public class GameCommon : Singleton<GameCommon>
     {
-        /// <summary>金币、钻石的道具 id</summary>
-        private const int C_Prop_Gold = 100;
-        private const int C_Prop_Diamond = 101;
-
         /// <summary>名字最长字数</summary>
         private const int C_Name_MaxLength = 12;
 
@@ -83,7 +80,7 @@ namespace GameMain
                     foreach (PropShop_Row psr in PropShop_Table.Ls_Row)
                     {
                         Prop_Row pr = psr.goodstype == 1 ? GetPropById(psr.link) : null;
-                        if (pr != null && pr.prop_type == 1)
+                        if (pr != null && pr.prop_type == (int)PropType_Type.Skin)
                         {
                             Skin_TbInfo info = new Skin_TbInfo();
                             info.m_Skin_Row = Skin_Table.GetRowById(pr.link);
@@ -227,7 +224,7 @@ namespace GameMain
         /// <summary>价格类型图标：1 金币，2 钻石</summary>
         public Sprite GetSpriteByPriceType(int pricetype)
         {
-            return GetSprite(GetPropById(pricetype == 1 ? C_Prop_Gold : C_Prop_Diamond).picid);
+            return GetSprite(GetPropById(pricetype == 1 ? (int)PropType.Gold : (int)PropType.Diamond).picid);
         }
 
         /// <summary>游戏图标：sprite 7100 + 类型</summary>

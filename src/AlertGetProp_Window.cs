@@ -96,7 +96,7 @@ namespace HotFix
             m_bt_confirm.gameObject.SetActive(true);
             // Starts at 0.3 scale, grows to 1.2 over 0.1 s, then settles to 1 over 0.05 s.
             m_bt_confirm.gameObject.transform.localScale = new Vector3(0.3f, 0.3f, 1);
-            TInstance<HotFixCommon>.Instance.Scale2Act(m_bt_confirm.gameObject, new Vector3(1.2f, 1.2f, 1f), 0.1f, Vector3.one, 0.05f);
+            TInstance<HotFixCommon>.Instance.Scale2Act(m_bt_confirm.gameObject, HotFixCommon.V3_SCALE2, HotFixCommon.TUI_OPEN3, Vector3.one, HotFixCommon.TUI_OPEN4);
             yield return null;
         }
 

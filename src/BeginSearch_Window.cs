@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using GameMain;
 using GameMain.UI;
 using GameMain.Net;
+using GameMain.LockStep.Matching;
 using GameFramework;
 using Coffee.UIExtensions;
 using DG.Tweening;
@@ -105,7 +106,7 @@ namespace HotFix
                     NetWorkManagerComponent.Instance.TcpNetWorkManager.SendReplyMsg(MsgBase.CreateMsgBase(msg_enum.ConfirmMatching_Res, res));
                     // Types 2 and 3 use up 150 of item 1 once the match is confirmed; the bag
                     // listeners are told right away.
-                    if (res.MMatchingType == 2 || res.MMatchingType == 3)
+                    if (res.MMatchingType == (int)MatchingType.PK2V2 || res.MMatchingType == (int)MatchingType.PK3V3)
                     {
                         SyncData.Instance.TryConsume(1, 150);
                         SyncData.Instance.m_VBag_Msg.ValueChangeAct();
@@ -121,7 +122,7 @@ namespace HotFix
                     this.Close();
                     return;
                 }
-                if (req.MServerType == 1)
+                if (req.MServerType == (int)Msg.EnumSvrType.Main)
                 {
                     // Server type 1 runs the game in this process: after the delay it makes and
                     // enters Procedure_Game, unless that state is already active.
@@ -134,7 +135,7 @@ namespace HotFix
                                 return;
                             }
                             Procedure_Game procedure_Game = new Procedure_Game();
-                            procedure_Game.IServer_Type = 1;
+                            procedure_Game.IServer_Type = (int)Msg.EnumSvrType.Main;
                             procedure.CreateFsmState<Procedure_Game>(procedure_Game);
                             procedure.ChangeState<Procedure_Game>();
                             procedure_Game.SetLoadData(null, req.MStartGameData);
@@ -258,7 +259,7 @@ namespace HotFix
         {
             // Camp 0 puts the 7001 border on the player's own desk; any other camp swaps the two
             // sprites.
-            if (camp == 0)
+            if (camp == (int)CarmpType.CampA)
             {
                 m_desk_tv1.SetKuang(TInstance<GameCommon>.Instance.GetSprite(7001));
                 m_desk_tv2.SetKuang(TInstance<GameCommon>.Instance.GetSprite(7002));
@@ -278,7 +279,7 @@ namespace HotFix
         {
             // Swaps where the two frame effects go, so the same effect always marks the same camp,
             // on whichever side it lands.
-            if (camp == 0)
+            if (camp == (int)CarmpType.CampA)
             {
                 this.ptc_kuang_1.transform.localPosition = m_go_pos1.transform.localPosition;
                 this.ptc_kuang_2.transform.localPosition = m_go_pos2.transform.localPosition;
@@ -294,7 +295,7 @@ namespace HotFix
         {
             // Colour 0 goes to the camp-0 side; SetImgVs swaps colours the same way so the
             // lightning and the VS gradient agree.
-            if (camp == 0)
+            if (camp == (int)CarmpType.CampA)
             {
                 m_lighting1.SetColor(TInstance<HotFixCommon>.Instance.GetTV_Color(0));
                 m_lighting2.SetColor(TInstance<HotFixCommon>.Instance.GetTV_Color(1));
@@ -309,7 +310,7 @@ namespace HotFix
         private void SetImgVs(int camp)
         {
             var gra = m_img_vs.GetComponent<UIGradient>();
-            if (camp == 0)
+            if (camp == (int)CarmpType.CampA)
             {
                 gra.color1 = TInstance<HotFixCommon>.Instance.GetTV_Color(0);
                 gra.color2 = TInstance<HotFixCommon>.Instance.GetTV_Color(1);

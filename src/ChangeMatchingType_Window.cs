@@ -1,6 +1,7 @@
 using GameFramework;
 using GameMain;
 using GameMain.UI;
+using GameMain.LockStep.Matching;
 
 using UnityEngine.UI;
 
@@ -51,7 +52,7 @@ namespace HotFix
             m_bt_mt1.onClick.RemoveAllListeners();
             m_bt_mt1.onClick.AddListener(delegate
             {
-                m_SelectAct.InvokeGracefully(1);
+                m_SelectAct.InvokeGracefully((int)MatchingType.PK1V1);
 
                 Close();
             });
@@ -61,7 +62,7 @@ namespace HotFix
             m_bt_mt2.onClick.AddListener(delegate
             {
                 // The second button reports 3, not 2.
-                m_SelectAct.InvokeGracefully(3);
+                m_SelectAct.InvokeGracefully((int)MatchingType.PK3V3);
                 Close();
             });
         }

@@ -102,7 +102,7 @@ namespace HotFix
         {
             m_dailybox_item.DakaiAct();
              yield return new WaitForSeconds(3);
-            AlertGetProp_Window alertGetProp_Window = UIManager.Instance.OpenInstanceUIWindow<AlertGetProp_Window>((UIType)300);
+            AlertGetProp_Window alertGetProp_Window = UIManager.Instance.OpenInstanceUIWindow<AlertGetProp_Window>(UIType.AlertGetProp_Window);
             alertGetProp_Window.SetGetPropItem(giftBox_Reward_Res.MBoxMsg.ListItems,61);
 
             TInstance<HotFixCommon>.Instance.ShowGoldBar_Action(giftBox_Reward_Res.MBoxMsg.ListItems);
@@ -137,7 +137,7 @@ namespace HotFix
         /// </summary>
         public void RefreshSv(int gt)
         {
-            if(gt == 0)
+            if(gt == IDailyBox_Tag)
             {
                 m_go_giftbox_content.SetActive(true);
 

@@ -429,7 +429,7 @@ namespace HotFix
                     // Dropdown index 0 sends mail type 1, any other index sends -1.
                     if (m_dp_email.value == 0)
                     {
-                        Add_Mail_Req.MMailMsg.MMailType = 1;
+                        Add_Mail_Req.MMailMsg.MMailType = MailBase.C_Type_Rank;
                     }
                     else
                     {

@@ -316,7 +316,7 @@ namespace HotFix
             {
                 // Pulses the icon to 1.2 times size and back; the pulse starts after 0.8 seconds
                 // and plays three times.
-                Sequence s = HotFixCommon.Instance.Scale2Act(go, new Vector3(1.2f, 1.2f, 1f),0.03f, Vector3.one, 0.02f);
+                Sequence s = HotFixCommon.Instance.Scale2Act(go, HotFixCommon.V3_SCALE2,0.03f, Vector3.one, 0.02f);
                 s.SetDelay(0.8f);
                 s.SetLoops(3);
             }

@@ -138,7 +138,7 @@ namespace HotFix
                 // pays in diamonds for gold.
                 if (goldShop_Row.goldtype == 2)
                 {
-                    pti.m_Prop_Row = GameCommon.Instance.Prop_Table.GetRowById(101);
+                    pti.m_Prop_Row = GameCommon.Instance.Prop_Table.GetRowById((int)PropType.Diamond);
 
                     // 钻石  tag=1
                     GoldBar_Window gold = HotFixCommon.Instance.ShowGoldBar();
@@ -152,7 +152,7 @@ namespace HotFix
                 }
                 else
                 {
-                    pti.m_Prop_Row = GameCommon.Instance.Prop_Table.GetRowById(100);
+                    pti.m_Prop_Row = GameCommon.Instance.Prop_Table.GetRowById((int)PropType.Gold);
                     // The price is taken off the local diamond balance here, while the gold below
                     // is only animated and not written into m_VBag_Msg.
                     SyncData.Instance.m_VBag_Msg.Value.Diamond = SyncData.Instance.m_VBag_Msg.Value.Diamond - goldShop_Row.price;
@@ -300,7 +300,7 @@ namespace HotFix
         public void RefreshSv(int gt)
         {
             // Any value other than 0 shows the diamond list.
-            if (gt == 0)
+            if (gt == IGold_Tag)
             {
                 m_go_svgold.SetActive(true);
                 m_go_svdiamond.SetActive(false);

@@ -9,6 +9,7 @@ using GameMain.Async;
 using GameMain.Net;
 using GameMain.SDK;
 using GameMain.UI;
+using GameMain.LockStep.Matching;
 using Google.Protobuf.Collections;
 using GameMain.CamEffect;
 using GameMain.Msg;
@@ -47,7 +48,7 @@ namespace HotFix
         public Color GetTV_Color(int camp)
         {
             // Camp 0 gets CTV_1, and any other camp value gets CTV_2.
-            return camp == 0 ? CTV_1 : CTV_2;
+            return camp == (int)CarmpType.CampA ? CTV_1 : CTV_2;
         }
 
         public void StartGameGuide(int gametype)
@@ -188,7 +189,7 @@ namespace HotFix
                 {
                     _game_player_data.MType = GamePlayerData.Types.PlayerType.Human;
                     _game_player_data.Name = SyncData.Instance.m_VUserData_Msg.Value.Name;
-                    _game_player_data.MCamp = 0;
+                    _game_player_data.MCamp = (int)CarmpType.CampA;
                     _game_player_data.Skin =
                         GameCommon.Instance.GetDefaultSkin(gametype).id;
                     _game_player_data.MBorder = GameCommon.Instance.GetDefaultBorder();
@@ -198,7 +199,7 @@ namespace HotFix
                 {
                     _game_player_data.MType = GamePlayerData.Types.PlayerType.Ai;
                     _game_player_data.Name = GameCommon.Instance.GetRndName();
-                    _game_player_data.MCamp = 1;
+                    _game_player_data.MCamp = (int)CarmpType.CampB;
                     _game_player_data.Skin = GameCommon.Instance.GetDefaultSkin(gametype).id;
                     _game_player_data.MBorder = GameCommon.Instance.GetDefaultBorder();
                     _game_player_data.MIcon = GameCommon.Instance.GetDefaultHeadIcon();
@@ -282,8 +283,8 @@ namespace HotFix
                     MsgBase.CreateMsgBase(NetMsgEnum.ETC_ReadEmail_Req, rawMsg));
                 AlertGetProp_Window wd =
                     UIManager.Instance.OpenInstanceUIWindow<AlertGetProp_Window>(UIType.AlertGetPop);
-                // The mail's items are shown in the reward popup, capped by IMAXSKIN.
-                wd.SetGetPropItem(info.ListItems,IMAXSKIN);
+                // The mail's items are shown in the reward popup, under title text 20.
+                wd.SetGetPropItem(info.ListItems,20);
                 return 1;
             }
             else

@@ -12,6 +12,7 @@ using DG.Tweening;
 using UnityEngine.Video;
 using Google.Protobuf.Reflection;
 using GameMain.Net;
+using GameMain.LockStep.Matching;
 using MEC;
 using UnityEngine.Events;
 
@@ -351,7 +352,7 @@ namespace HotFix
             m_Matching_Relax.m_bt_guild.onClick.AddListener(()=> {
                 // Only game types 1 and 2 offer the guide. For any other selection the button does
                 // nothing.
-                if (m_Select_GameType != 1 && m_Select_GameType != 2)
+                if (m_Select_GameType != (int)GameType.Guide_4 && m_Select_GameType != (int)GameType.Guide_2)
                     return;
                 // UI_Type + 5 places the confirm dialog above this window's layer.
                 SecondaryConfirm_Text_Window sctw_wd = UIManager.Instance.OpenInstanceUIWindow<SecondaryConfirm_Text_Window>(UI_Type + 5);
@@ -430,7 +431,7 @@ namespace HotFix
             m_Ls_Goskin = new List<GameObject>();
             // Twenty skin slots are pre-created. SetSelect_GameType indexes them by skin position,
             // so a game type with more than 20 skins would run past this list.
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < HotFixCommon.IMAXSKIN; i++)
             {
                 GameObject go_skin = GameObjectUtility.CreateGameObject(m_go_skin_item, m_go_skin_item.transform.parent.gameObject);
                 go_skin.name = m_go_skin_item.name + i;
@@ -489,7 +490,7 @@ namespace HotFix
                 ems_req.MSkin = m_Select_Skin;
                 // Matching type 2 is the friend room. An empty password stops the request before
                 // it is sent. Other types never carry a password.
-                if (m_Select_MatchingType == 2)
+                if (m_Select_MatchingType == (int)MatchingType.PK2V2)
                 {
                     if (m_Select_Pwd == string.Empty)
                     {
@@ -708,7 +709,7 @@ namespace HotFix
             m_Matching_Friend.m_go.SetActive(false);
             m_Matching_Rank.m_go.SetActive(false);
             m_Matching_Relax.m_go.SetActive(false);
-            if (m_Select_MatchingType == 2)
+            if (m_Select_MatchingType == (int)MatchingType.PK2V2)
             {
                 m_Matching_Friend.m_go.SetActive(true);
                 List<int> ls_gametype = GetAllGameType();
@@ -719,7 +720,7 @@ namespace HotFix
                 m_Bb_Book.pageparams[1].back = Singleton<ResourcesManagerComponent>.Instance.ResourcesManagerMoudle.LoadAssetById<Texture2D>(8007);
             }
 
-            else if (m_Select_MatchingType == 3)
+            else if (m_Select_MatchingType == (int)MatchingType.PK3V3)
             {
                 m_Matching_Rank.m_go.SetActive(true);
                 // Ranked offers only the game types the player's rank data returns. SetGameType

@@ -371,7 +371,7 @@ namespace HotFix
                         var pr = GameCommon.Instance.Prop_Table.GetRowById(temprop.link);
 
                         // Only prop_type 1 is recorded locally as owned, with count 1.
-                        if (pr.prop_type == 1)
+                        if (pr.prop_type == (int)PropType_Type.Skin)
                         {
                             SyncData.Instance.SetProp(pr.id, 1);
                         }

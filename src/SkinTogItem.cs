@@ -115,7 +115,7 @@ namespace HotFix
             m_img_select.SetActive(BSelect);
             TInstance<HotFixCommon>.Instance.JianTou_Appear(m_img_select);
             // Scales up to 1.25 over 0.1 s, then to V3_SCALE2 over 0.05 s.
-            HotFixCommon.Instance.Scale2Act(m_go, V3_Select, 0.1f, HotFixCommon.V3_SCALE2, 0.05f);
+            HotFixCommon.Instance.Scale2Act(m_go, V3_Select, HotFixCommon.TUI_OPEN3, HotFixCommon.V3_SCALE2, HotFixCommon.TUI_OPEN4);
         }
         private void ClickSelect()
         {

@@ -124,7 +124,7 @@ namespace HotFix
         /// <typeparam name="T"></typeparam>
         /// <param name="uitp"></param>
         /// <returns></returns>
-        public T CreateUIWindow<T>(UIType uitp = (UIType)200 ) where T : UIWindowBase
+        public T CreateUIWindow<T>(UIType uitp = UIType.UI ) where T : UIWindowBase
         {
             //先new出来，之后OnInit会进行赋值等操作
             T l_UI = Activator.CreateInstance<T>();
@@ -151,7 +151,7 @@ namespace HotFix
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="uitype"></param>
-        public  T LoadUIWindow<T>(UIType uitype = (UIType)200 ) where T : UIWindowBase
+        public  T LoadUIWindow<T>(UIType uitype = UIType.UI ) where T : UIWindowBase
         {
             string strname = typeof(T).Name;
             DebugHandler.Log("LoadUIWindow"+strname);
@@ -170,7 +170,7 @@ namespace HotFix
             SetActiveUIWindow(ui, false);
             return ui as T;
         }
-        public T OpenUIWindow<T>(UIType uitype = (UIType)200, Action<UIWindowBase> callback = null) where T : UIWindowBase
+        public T OpenUIWindow<T>(UIType uitype = UIType.UI, Action<UIWindowBase> callback = null) where T : UIWindowBase
         {
             string strname = typeof(T).Name;
             // Reuses an inactive instance or creates a new one, so calling this while the window
@@ -205,7 +205,7 @@ namespace HotFix
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <returns></returns>
-        public T OpenInstanceUIWindow<T>(UIType uitype = (UIType)200) where T : UIWindowBase
+        public T OpenInstanceUIWindow<T>(UIType uitype = UIType.UI) where T : UIWindowBase
         {
             string strname = typeof(T).Name;
             // Unlike OpenUIWindow, this takes the newest instance whatever its state, so no extra

@@ -41,7 +41,7 @@ namespace GameMain
         /// <summary>
         /// 保证只有一个实例：已有则按新层级重新显示，没有则创建。
         /// </summary>
-        public T OpenInstanceUIWindow<T>(UIType uitype = (UIType)200) where T : UIBase
+        public T OpenInstanceUIWindow<T>(UIType uitype = UIType.UI) where T : UIBase
         {
             T ui = GetUI<T>();
             if (ui == null)

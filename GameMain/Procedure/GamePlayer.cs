@@ -1,5 +1,6 @@
 using GameFramework;
 using GameMain.Msg;
+using GameMain.LockStep.Matching;
 
 namespace GameMain
 {
@@ -63,7 +64,7 @@ namespace GameMain
                 data.MLsGameOverPlayerData.Add(new GameOverPlayerData
                 {
                     Id = player.Id,
-                    MGameResult = player.MCamp == 0 ? EGame_Result.Victory : EGame_Result.Fail,
+                    MGameResult = player.MCamp == (int)CarmpType.CampA ? EGame_Result.Victory : EGame_Result.Fail,
                 });
             }
             WorldGameOverNode.GameOver_Data = data;

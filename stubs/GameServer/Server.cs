@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using GameMain;
 using GameMain.Msg;
 using GameMain.Net;
+using GameMain.LockStep.Matching;
 using Google.Protobuf;
 using Google.Protobuf.Reflection;
 
@@ -599,17 +600,17 @@ namespace GameServer
                         MIcon = m_User.HeadIcon.Icon,
                         MBorder = m_User.HeadIcon.Border,
                         MRank = m_RankStars,
-                        MCamp = 0,
+                        MCamp = (int)CarmpType.CampA,
                         Skin = req.MSkin,
                         MType = GamePlayerData.Types.PlayerType.Human,
                     };
                     GamePlayerData bot = m_Bot.Clone();
-                    bot.MCamp = 1;
+                    bot.MCamp = (int)CarmpType.CampB;
                     bot.Skin = req.MSkin;
                     m_StartGame_Data = new StartGame_Data { MSeed = Environment.TickCount, MGameType = req.MGameType };
                     m_StartGame_Data.MLsGamePlayerData.Add(me);
                     m_StartGame_Data.MLsGamePlayerData.Add(bot);
-                    bool paid = req.MMatchingType == 2 || req.MMatchingType == 3;
+                    bool paid = req.MMatchingType == (int)MatchingType.PK2V2 || req.MMatchingType == (int)MatchingType.PK3V3;
                     int result = paid && m_Bag.Gold < m_RoomPrice ? -1 : 1;
                     if (paid && result > 0)
                     {
