@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The rules of GameFramework, the trigger, the tables and the TCP manager that the jobs rest on.
+    /// The rules of GameFramework, the trigger, the tables and the TCP manager that the windows rest on.
     /// </summary>
     public class CoreTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The lobby and the profile jobs (head, name, settings, guide, gift box, rank mail).
+    /// The lobby and the profile windows (head, name, settings, guide, gift box, rank mail).
     /// </summary>
     public class LobbyTests
     {

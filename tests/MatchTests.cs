@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -272,8 +271,7 @@ namespace Tests
             using (var game = Lobby())
             {
                 Assert.DoesNotContain("Alert_Net_Window", game.Show());
-                ((GameServer.Server)typeof(GameSession).GetField("m_Server", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .GetValue(game)).Stop();
+                game.Server.Stop();
                 Assert.True(game.WaitFor("[Tcp] closed"), game.Output);
                 Assert.Contains("Alert_Net_Window", Wait(game, 1));
             }
